@@ -1,0 +1,9 @@
+namespace GooglePlayGames.BasicApi {
+    /// <summary>
+    /// ReadCacheOrNetwork is 0, so it is the default source.
+    /// </summary>
+    public enum DataSource {
+        ReadCacheOrNetwork = 0,
+        ReadNetworkOnly = 1
+    }
+}
