@@ -235,7 +235,7 @@ namespace Game
             }
             else
             {
-                PlayerType pIndex = m_Entity.player == PlayerType.Human ? PlayerType.Enemy : PlayerType.Human;
+                PlayerType pIndex = m_Entity.player == PlayerType.Human ? PlayerType.Cpu : PlayerType.Human;
 
                 // The range buff is a multiplier, and 1 leaves the range unchanged.
                 float extraRange = m_BuffReceiver ? m_BuffReceiver.buffs.Get("range") : 1;

@@ -2125,7 +2125,7 @@ namespace Game{
 				int count = m_FrigateInfo.Length;
 				for(int i = 0; i < count; i++){
 					int frigateId = m_FrigateInfo[i].frigateId;
-					FrigateData frigate = m_Database.GetFrigateDefinition(frigateId);
+					FrigateDefinition frigate = m_Database.GetFrigateDefinition(frigateId);
 					if(frigate.factionId == 5 && !m_FrigateInfo[i].unlocked){
 						return frigateId;
 					}

@@ -58,7 +58,7 @@ namespace Interface {
 
 
             // EARTH hides the points and rank icon, and every other sector shows them.
-            if (m_ArenaId == (int)SectorType.EARTH) {
+            if (m_ArenaId == (int)SectorType.Sector1) {
                 m_HeaderArenaPoints.gameObject.SetActive(false);
                 m_HeaderRankIcon.gameObject.SetActive(false);
             } else {

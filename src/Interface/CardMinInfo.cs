@@ -84,7 +84,7 @@ namespace Interface
 
         public void BtnCloseClicked()
         {
-            IxbeVo.Audio.AudioController.Play("soundbeep");
+            AudioController.Play("soundbeep");
             MenuManager.instance.CameraArtifact();
             MenuManager.instance.HideCardMinInfoPopUp();
         }

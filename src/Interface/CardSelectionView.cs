@@ -680,7 +680,7 @@ namespace Interface
 		{
 			// The popup appears one second after the upgrade instead of on the same frame.
 			yield return new WaitForSeconds(1f);
-			MenuManager.instance.ShowPlayerLvlUp(m_Card);
+			MenuManager.instance.ShowPlayerLvlUp(m_Card, false);
 			yield return null;
 		}
 

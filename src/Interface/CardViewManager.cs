@@ -8,7 +8,7 @@ namespace Interface
 	/// </summary>
 	public class CardViewManager : Core.Singleton<CardViewManager>
 	{
-		[SerializeField]	private 	Core.Distance 			m_DescriptionDistanceThreshold 	= null;
+		[SerializeField]	private 	Core.Distance 			m_DescriptionDistanceThreshold;
 		[SerializeField] 	private 	CardDescription 		m_CardDescription 				= null;
 
 		[SerializeField] 	private 	Sprite[] 				m_Sprites = null;

@@ -93,7 +93,7 @@ namespace Interface
             {
                 // The loop is fixed at 4, so m_CrateSlots must hold at least 4 entries. Clearing
                 // first leaves slots with no pending crate empty.
-                m_CrateSlots[i].InitSlotView();
+                m_CrateSlots[i].InitSlotView(null);
             }
 
             //Init every Crate already in the pending slots
@@ -553,7 +553,7 @@ namespace Interface
             // We empty the crate views
             for (int i = 0; i < 4; ++i)
             {
-                m_CrateSlots[i].InitSlotView();
+                m_CrateSlots[i].InitSlotView(null);
             }
 
             //Init every Crate already in the pending slots

@@ -1,5 +1,6 @@
 using Core;
 using Game;
+using Data;
 using UnityEngine;
 using UnityEngine.UI;
 using Prime31.ZestKit;
@@ -62,7 +63,7 @@ namespace Interface
             // Multiplies rather than assigns the offset, so the direction compounds if Bind runs
             // twice on the same instance; it assumes one Bind per HUD.
             m_Follow.worldOffset *= GameArea.instance.GetFieldDirection(entity.player);
-            if (PlayerManager.Instance.gameMode == Data.GameMode.WeeklyEvent && entity.player == PlayerType.Player)
+            if (PlayerManager.Instance.gameMode == Data.GameMode.WeeklyEvent && entity.player == PlayerType.Human)
             {
                 m_Level.text = "??";
             }

@@ -212,7 +212,7 @@ namespace Interface
 		private void RenderType()
 		{
 			m_LblType.text = Language.Get("FRIGATE");
-			m_ImgType.sprite = Core.Singleton<BattlePreviewManager>.instance.GetBigMorphologySprite(EntityType.Frigate);
+			m_ImgType.sprite = Core.Singleton<BattlePreviewManager>.instance.GetBigMorphologySprite((int)CardMorphology.Frigate);
 		}
 
 		//RENDER THE FRIGATE LVL
@@ -365,7 +365,7 @@ namespace Interface
 			m_FrigateName.text = Language.Get("TURRET_"+aTurret.id).ToUpper();
 			m_FrigateDescription.text = Language.Get("TURRET_DESC_"+aTurret.id).ToUpper();
 			m_LblType.text = Language.Get("TURRET");
-			m_ImgType.sprite = Core.Singleton<BattlePreviewManager>.instance.GetBigMorphologySprite (EntityType.Turret);
+			m_ImgType.sprite = Core.Singleton<BattlePreviewManager>.instance.GetBigMorphologySprite ((int)CardMorphology.Turret);
 
 			FillCardStats ();
 

@@ -440,7 +440,7 @@ namespace Interface
             {
                 if (!m_EnemyFrigate)
                 {
-                    Game.PlayerManager.Instance.IncrementPlayerLvl(value: -1);
+                    Game.PlayerManager.Instance.IncrementPlayerLvl(amount: -1);
                 }
                 
                 RefreshFrigateInfo();
@@ -449,7 +449,7 @@ namespace Interface
             {
                 if (!m_EnemyFrigate)
                 {
-                    Game.PlayerManager.Instance.IncrementPlayerLvl(value: +1);
+                    Game.PlayerManager.Instance.IncrementPlayerLvl(amount: +1);
                 }
                 
                 RefreshFrigateInfo();

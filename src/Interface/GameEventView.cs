@@ -109,7 +109,7 @@ namespace Interface
             if (id != 0)
                 canSpecial = 1;
 
-            RenderTexture crateRender = BattlePreviewManager.instance.GetEventCrateRender(_id: (m_Event.gameEventId * 2) + canSpecial);
+            RenderTexture crateRender = BattlePreviewManager.instance.GetEventCrateRender(index: (m_Event.gameEventId * 2) + canSpecial);
             renderTexture.texture = crateRender;
 
             int gameEventOffset;
@@ -157,7 +157,7 @@ namespace Interface
                 // Show completion
                 if (m_Event.eventCompleted)
                 {
-                    m_EventBackground.sprite = BattlePreviewManager.instance.GetEventBackground(_id: m_Event.gameEventId, reward: true);
+                    m_EventBackground.sprite = BattlePreviewManager.instance.GetEventBackground(eventId: m_Event.gameEventId, eventEnable: true);
 
                     m_DisableMask.SetActive(false);
                     // Completion swaps the countdown for the "next in" block; progress stays
@@ -171,7 +171,7 @@ namespace Interface
                 }
                 else // event in progress
                 {
-                    m_EventBackground.sprite = BattlePreviewManager.instance.GetEventBackground(_id: m_Event.gameEventId, reward: true);
+                    m_EventBackground.sprite = BattlePreviewManager.instance.GetEventBackground(eventId: m_Event.gameEventId, eventEnable: true);
                     
                     m_DisableMask.SetActive(false);
 

@@ -1676,7 +1676,7 @@ namespace Interface {
         }
 
         public void RefreshDetailView(Card card) {
-            m_CardDetailMenu.UpdateDetailInfo(card);
+            m_CardDetailMenu.UpdateDetailInfo(card, false);
         }
 
         public void RefreshDetailViewAndSelector(Card card, int type, bool enemyUnit) {

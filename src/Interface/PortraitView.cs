@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 
 using Game;
 using Core;
+using Metrics;
 
 namespace Interface
 {

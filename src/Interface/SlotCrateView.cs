@@ -1,4 +1,5 @@
 using Core;
+using Game;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

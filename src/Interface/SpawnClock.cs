@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Prime31.ZestKit;
 
 namespace Interface
 {
@@ -43,7 +44,7 @@ namespace Interface
 				m_TypeImage.gameObject.SetActive(false);
 			}
 
-			if (m_TypeImage && player == Data.PlayerType.Local)
+			if (m_TypeImage && player == Data.PlayerType.Human)
 			{
 				var scale = m_TypeImage.rectTransform.localScale;
 				// The flip multiplies the current scale, so calling Init again on the same object

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Data;
+using Game;
 using UnityEngine.UI;
 
 namespace Interface

@@ -23,6 +23,8 @@ namespace Metrics
 
 		private int m_Retries;
 
+		public enum EventCategories { TUTORIAL }
+
 		protected override void Awake()
 		{
 			if (instance != null)
@@ -76,7 +78,7 @@ namespace Metrics
 
 		#region Log - Event
 
-		public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
+		public void LogEvent(string eventCategory, string eventAction, string eventLabel = "", long value = 0)
 		{
 			m_GoogleAnalytics.LogEvent (eventCategory, eventAction, eventLabel, value);
 		}

@@ -1,0 +1,70 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CustomTextFx
+{
+	/// <summary>
+	/// Types its text into the Text beside it, a few characters per second, once played.
+	/// </summary>
+	[RequireComponent(typeof(Text))]
+	public class Typewriter : MonoBehaviour
+	{
+		[SerializeField] float m_CharactersPerSecond = 40f;
+
+		Text m_Text;
+		string m_FullText = string.Empty;
+		float m_Time;
+		int m_Shown;
+		bool m_Playing;
+
+		Text label {
+			get {
+				if (m_Text == null)
+					m_Text = GetComponent<Text>();
+				return m_Text;
+			}
+		}
+
+		/// <summary>
+		/// Holds the text and clears the label until PlayTextAnimation types it.
+		/// </summary>
+		public void SetTypeWriterText(string text)
+		{
+			m_FullText = text ?? string.Empty;
+			m_Playing = false;
+			m_Shown = 0;
+			label.text = string.Empty;
+		}
+
+		public void PlayTextAnimation()
+		{
+			m_Time = 0f;
+			m_Shown = 0;
+			m_Playing = true;
+			label.text = string.Empty;
+		}
+
+		public void ForceFinish()
+		{
+			m_Playing = false;
+			m_Shown = m_FullText.Length;
+			label.text = m_FullText;
+		}
+
+		public bool FinishWriting()
+		{
+			return m_Shown >= m_FullText.Length;
+		}
+
+		void Update()
+		{
+			if (!m_Playing)
+				return;
+			m_Time += Time.deltaTime;
+			m_Shown = Mathf.Min(m_FullText.Length, (int)(m_Time * m_CharactersPerSecond));
+			label.text = m_FullText.Substring(0, m_Shown);
+			if (m_Shown >= m_FullText.Length)
+				m_Playing = false;
+		}
+	}
+}

@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine.Input and KeyCode: no keyboard, touch or motion device, so no key is ever pressed.
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Alpha1 = 49,
+        Alpha2 = 50,
+    }
+
+    public static class Input
+    {
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static Vector3 acceleration { get { return Vector3.zero; } }
+
+        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyDown(string name) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return false; }
+    }
+}
