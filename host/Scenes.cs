@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using Data;
 using Game;
 using Game.AI;
@@ -40,6 +42,24 @@ namespace Host
             return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
         }
 
+        /// <summary>
+        /// Gives each array field of a scene's table (sprites, renders, colours) the given number of blank entries.
+        /// </summary>
+        static T Sized<T>(T target, int count) where T : Component
+        {
+            for (Type type = target.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (field.FieldType.IsArray)
+                    {
+                        Type element = field.FieldType.GetElementType();
+                        Array array = Array.CreateInstance(element, count);
+                        for (int i = 0; i < count; i++)
+                            array.SetValue(typeof(Component).IsAssignableFrom(element) ? new GameObject(element.Name).AddComponent(element) : Activator.CreateInstance(element, true), i);
+                        field.SetValue(target, array);
+                    }
+            return target;
+        }
+
         static void Analytics()
         {
             AnalyticsHelper analytics = Root<AnalyticsHelper>();
@@ -54,7 +74,20 @@ namespace Host
             Root<AudioController>();
             Root<UnbiasedTime>();
             Root<Purchaser>();
+            Sized(Root<BattlePreviewManager>(), 10);
             Root<MenuManager>();
+            Root<StatusViewManager>();
+            Root<GameModeView>();
+            Root<ModeSelectionView>();
+            Root<ActsViewManager>();
+            Root<OnlineArenaView>();
+            Root<MissionViewManager>();
+            Root<ShopViewManager>();
+            Root<CratesSectionView>();
+            Root<CollectionViewManager>();
+            Sized(Root<GameEventViewManager>(), 2);
+            Sized(Root<SpriteAnimation>(), 2);
+            Root<FortuneWheelManager>();
             Root<NetworkManager>().gameObject.AddComponent<PhotonView>();
             Root<SplashView>();
         }

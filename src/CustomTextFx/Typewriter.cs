@@ -14,8 +14,8 @@ namespace CustomTextFx
 		Text m_Text;
 		string m_FullText = string.Empty;
 		float m_Time;
-		int m_Shown;
 		bool m_Playing;
+		bool m_Written;
 
 		Text label {
 			get {
@@ -32,28 +32,31 @@ namespace CustomTextFx
 		{
 			m_FullText = text ?? string.Empty;
 			m_Playing = false;
-			m_Shown = 0;
+			m_Written = false;
 			label.text = string.Empty;
 		}
 
 		public void PlayTextAnimation()
 		{
 			m_Time = 0f;
-			m_Shown = 0;
 			m_Playing = true;
+			m_Written = false;
 			label.text = string.Empty;
 		}
 
 		public void ForceFinish()
 		{
 			m_Playing = false;
-			m_Shown = m_FullText.Length;
+			m_Written = true;
 			label.text = m_FullText;
 		}
 
+		/// <summary>
+		/// True once the current text is fully shown, typed out or forced.
+		/// </summary>
 		public bool FinishWriting()
 		{
-			return m_Shown >= m_FullText.Length;
+			return m_Written;
 		}
 
 		void Update()
@@ -61,10 +64,12 @@ namespace CustomTextFx
 			if (!m_Playing)
 				return;
 			m_Time += Time.deltaTime;
-			m_Shown = Mathf.Min(m_FullText.Length, (int)(m_Time * m_CharactersPerSecond));
-			label.text = m_FullText.Substring(0, m_Shown);
-			if (m_Shown >= m_FullText.Length)
+			int shown = Mathf.Min(m_FullText.Length, (int)(m_Time * m_CharactersPerSecond));
+			label.text = m_FullText.Substring(0, shown);
+			if (shown == m_FullText.Length) {
 				m_Playing = false;
+				m_Written = true;
+			}
 		}
 	}
 }

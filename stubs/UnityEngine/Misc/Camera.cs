@@ -42,8 +42,10 @@ namespace UnityEngine
         public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
         public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
 
-        int pixelWidth { get { return m_TargetTexture != null ? m_TargetTexture.width : Screen.width; } }
-        int pixelHeight { get { return m_TargetTexture != null ? m_TargetTexture.height : Screen.height; } }
+        // A target texture of unknown size (a blank placeholder) counts as the screen.
+        bool toTexture { get { return m_TargetTexture != null && m_TargetTexture.width > 0 && m_TargetTexture.height > 0; } }
+        int pixelWidth { get { return toTexture ? m_TargetTexture.width : Screen.width; } }
+        int pixelHeight { get { return toTexture ? m_TargetTexture.height : Screen.height; } }
 
         float focal { get { return 1f / Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad); } }
         float aspect { get { return pixelWidth / (float)pixelHeight; } }

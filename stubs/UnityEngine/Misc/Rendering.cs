@@ -36,6 +36,7 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<int, object> m_Properties = new Dictionary<int, object>();
+        internal Renderer m_Owner;
 
         internal Material() { }
 
@@ -128,30 +129,28 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] Material m_SharedMaterial;
-        bool m_OwnsMaterial;
 
         public bool enabled { get; set; } = true;
 
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
-        public Material sharedMaterial
-        {
-            get { return m_SharedMaterial; }
-            set { m_SharedMaterial = value; m_OwnsMaterial = false; }
-        }
+        public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
 
+        // As in Unity, the first use makes this renderer its own copy of the shared material.
         public Material material
         {
             get
             {
-                if (!m_OwnsMaterial)
-                {
-                    m_SharedMaterial = m_SharedMaterial != null ? new Material(m_SharedMaterial) : new Material(Shader.Find("Standard"));
-                    m_OwnsMaterial = true;
-                }
+                if (m_SharedMaterial == null || m_SharedMaterial.m_Owner != this)
+                    material = m_SharedMaterial != null ? new Material(m_SharedMaterial) : new Material(Shader.Find("Standard"));
                 return m_SharedMaterial;
             }
-            set { m_SharedMaterial = value; m_OwnsMaterial = true; }
+            set
+            {
+                m_SharedMaterial = value;
+                if (value != null)
+                    value.m_Owner = this;
+            }
         }
     }
 

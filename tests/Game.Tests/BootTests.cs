@@ -1,0 +1,35 @@
+using System.IO;
+using Data;
+using Interface;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The start: scene 0 makes a new player from the Database, and a later boot loads what was saved.</summary>
+    public class BootTests : GameTest
+    {
+        [Fact]
+        public void FirstBootMakesANewPlayerFromTheDatabase()
+        {
+            Boot();
+            PlayerManager player = PlayerManager.Instance;
+            Database database = DataManager.Instance.gameDatabase;
+            Assert.Equal(database.playerInitialCoins, player.playerCoins);
+            Assert.Equal(database.playerInitialGems, player.playerGems);
+            Assert.Equal(4, player.GetSelectedCards().Count);
+            Assert.NotNull(player.GetFrigateFromActiveDeck());
+            Assert.Same(MenuManager.instance, Find<MenuManager>());
+            Assert.True(File.Exists(Path.Combine(m_DataPath, "dealsInfo.tsa")));
+        }
+
+        [Fact]
+        public void ASecondBootLoadsWhatTheFirstSaved()
+        {
+            Boot();
+            int coins = PlayerManager.Instance.playerCoins;
+            PlayerManager.Instance.UpdatePlayerCoins(50);
+            Boot();
+            Assert.Equal(coins + 50, PlayerManager.Instance.playerCoins);
+        }
+    }
+}
