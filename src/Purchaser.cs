@@ -13,21 +13,11 @@ using Interface;
 /// </summary>
 public class Purchaser : MonoBehaviour, IStoreListener
 {
-    #region Products
-
-    // Same order as Database.defaultInAppProducts and the shop's product views: 0..5 credit packs,
-    // 6 the welcome pack, 7..13 the limited crate of arenas 1..7 (LimitedCrateOffer reads
-    // arena + 7).
-    static readonly string[] s_ProductIds = {
-        "fistful_of_credits", "pile_of_credits", "small_crate_of_credits", "big_bucket_of_credits",
-        "container_of_credits", "pile_of_containers", "welcome_pack",
-        "limited_arena_1_crate", "limited_arena_2_crate", "limited_arena_3_crate", "limited_arena_4_crate",
-        "limited_arena_5_crate", "limited_arena_6_crate", "limited_arena_7_crate"
-    };
+    // Products in the order of Database.defaultInAppProducts and of the shop's product views:
+    // 0..5 credit packs, 6 the welcome pack, 7..13 the limited crate of arenas 1..7
+    // (LimitedCrateOffer reads arena + 7). Their store ids are the entries' inAppId.
     const int k_WelcomePack = 6;
     const int k_FirstLimitedCrate = 7;
-
-    #endregion
 
     static Purchaser s_Instance;
     public static Purchaser Instance {
@@ -62,11 +52,13 @@ public class Purchaser : MonoBehaviour, IStoreListener
         }
     }
 
+    static StoreCrateProduct[] inAppProducts { get { return DataManager.Instance.gameDatabase.defaultInAppProducts; } }
+
     void InitializePurchasing() {
         ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
-        for (int i = 0; i < s_ProductIds.Length; i++) {
+        for (int i = 0; i < inAppProducts.Length; i++) {
             // The welcome pack can come back after lost battles; a limited crate is bought once.
-            builder.AddProduct(s_ProductIds[i], i < k_FirstLimitedCrate ? ProductType.Consumable : ProductType.NonConsumable);
+            builder.AddProduct(inAppProducts[i].inAppId, i < k_FirstLimitedCrate ? ProductType.Consumable : ProductType.NonConsumable);
         }
         UnityPurchasing.Initialize(this, builder);
     }
@@ -98,7 +90,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
         if (m_PendingProduct < 0) {
             return;
         }
-        string productId = s_ProductIds[m_PendingProduct];
+        string productId = inAppProducts[m_PendingProduct].inAppId;
         m_PendingProduct = -1;
 
         Product product = m_StoreController != null ? m_StoreController.products.WithID(productId) : null;
@@ -107,7 +99,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
             m_StoreController.InitiatePurchase(product);
         } else {
             Debug.Log("Purchase not started, store not initialized or product not available: " + productId);
-            ShopViewManager.instance.ShowErrorMessage();
+            MenuManager.instance.ShowWarningMessage(Language.Get("PURCHASES_NOT_AVAILABLE"), 0);
         }
     }
 
@@ -119,10 +111,11 @@ public class Purchaser : MonoBehaviour, IStoreListener
         m_StoreController = controller;
 
         m_RetrivedProducts = new List<RecoveryInAppProduct>();
-        for (int i = 0; i < s_ProductIds.Length; i++) {
-            Product product = controller.products.WithID(s_ProductIds[i]);
+        for (int i = 0; i < inAppProducts.Length; i++) {
+            Product product = controller.products.WithID(inAppProducts[i].inAppId);
             RecoveryInAppProduct item = new RecoveryInAppProduct();
             item.productCode = product.definition.id;
+            item.credits = inAppProducts[i].defaultCredits;
             item.title = product.metadata.localizedTitle;
             item.price = (float)product.metadata.localizedPrice;
             item.currency = product.metadata.isoCurrencyCode;
@@ -141,13 +134,13 @@ public class Purchaser : MonoBehaviour, IStoreListener
     /// crate view and retire their offer.
     /// </summary>
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args) {
-        int product = Array.IndexOf(s_ProductIds, args.purchasedProduct.definition.id);
+        int product = Array.FindIndex(inAppProducts, p => p.inAppId == args.purchasedProduct.definition.id);
         Debug.Log("Purchase paid: " + args.purchasedProduct.definition.id);
 
         if (product < 0) {
             Debug.Log("Unrecognized product: " + args.purchasedProduct.definition.id);
         } else if (product < k_WelcomePack) {
-            PlayerManager.Instance.UpdatePlayerCoins(DataManager.Instance.gameDatabase.defaultInAppProducts[product].defaultCredits);
+            PlayerManager.Instance.UpdatePlayerCoins(inAppProducts[product].defaultCredits);
             MenuManager.instance.UpdatePlayerCurrencies();
         } else if (product == k_WelcomePack) {
             MenuManager.instance.DisableWelcomeOffer();
@@ -161,7 +154,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
     public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason) {
         Debug.Log("Purchase failed: " + product.definition.id + ", " + failureReason);
-        ShopViewManager.instance.ShowErrorMessage();
+        MenuManager.instance.ShowWarningMessage(Language.Get("PURCHASES_NOT_AVAILABLE"), 0);
     }
 
     #endregion

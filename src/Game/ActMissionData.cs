@@ -11,8 +11,8 @@ namespace Game
 	/// </summary>
 	public class ActMissionData
 	{
-		readonly int m_ActId;
-		readonly int m_MissionId;
+		int m_ActId;
+		int m_MissionId;
 		int m_FactionId;
 		int m_PortraitId;
 		int m_NameId;
