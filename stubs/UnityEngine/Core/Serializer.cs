@@ -152,6 +152,9 @@ namespace UnityEngine
                     if (scene != null)
                     {
                         Component c;
+                        // The engine's own components (texts, images, buttons...) hold a view's state: one per field.
+                        if (t.Assembly == typeof(Object).Assembly && t != typeof(Camera))
+                            return new GameObject("(placeholder) " + t.Name).AddComponent(t);
                         if (scene.TryGetValue(t, out c) && c) return c;
                         c = Engine.FindAll(t, true).FirstOrDefault() as Component;
                         if (c == null) c = new GameObject("(placeholder) " + t.Name).AddComponent(t);
