@@ -49,7 +49,7 @@ namespace Host
         {
             for (Type type = target.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (field.FieldType.IsArray)
+                    if (field.FieldType.IsArray && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
                     {
                         Type element = field.FieldType.GetElementType();
                         Array array = Array.CreateInstance(element, count);
@@ -58,6 +58,17 @@ namespace Host
                         field.SetValue(target, array);
                     }
             return target;
+        }
+
+        /// <summary>
+        /// The views a scene lists in one array field, each on its own object.
+        /// </summary>
+        static T[] Views<T>(int count) where T : Component
+        {
+            T[] views = new T[count];
+            for (int i = 0; i < count; i++)
+                views[i] = Root<T>();
+            return views;
         }
 
         static void Analytics()
@@ -75,33 +86,116 @@ namespace Host
             Root<UnbiasedTime>();
             Root<Purchaser>();
             Sized(Root<BattlePreviewManager>(), 10);
-            Root<MenuManager>();
+            MenuManager menu = Sized(Root<MenuManager>(), 5);
+            Engine.SetField(menu, "m_StatusBarToolTip", Views<ToolTipBoxDescription>(9));
+            foreach (FieldInfo field in typeof(MenuManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                if (field.Name.EndsWith("ToAnim"))
+                    field.SetValue(menu, new GameObject(field.Name).AddComponent<CanvasGroup>().gameObject);
             Root<StatusViewManager>();
             Root<GameModeView>();
-            Root<ModeSelectionView>();
-            Root<ActsViewManager>();
+            Sized(Root<ModeSelectionView>(), 3);
+            Engine.SetField(Sized(Root<ActsViewManager>(), 10), "m_StoryActs", new System.Collections.Generic.List<ActView>(Views<ActView>(5)));
+            Sized(Root<ActMissionsView>(), 10);
             Root<OnlineArenaView>();
-            Root<MissionViewManager>();
-            Root<ShopViewManager>();
-            Root<CratesSectionView>();
-            Root<CollectionViewManager>();
+            MissionViewManager preview = Sized(Root<MissionViewManager>(), 4);
+            foreach (FieldCardReducedView card in Engine.GetField<FieldCardReducedView[]>(preview, "m_PlayerFieldCards"))
+            {
+                UnityEngine.UI.Image arrow = Root<UnityEngine.UI.Image>("ArrowLvlUp");
+                Engine.SetField(arrow.gameObject.AddComponent<BlinkImage>(), "m_ImageToToggle", arrow);
+                Engine.SetField(card, "m_ArrowLvlUp", arrow);
+            }
+            ShopViewManager shop = Root<ShopViewManager>();
+            Engine.SetField(shop, "m_CargoCrates", Views<CargoCrateView>(3));
+            Engine.SetField(shop, "m_DailyDeal", Views<DailyDealView>(6));
+            Engine.SetField(shop, "m_CreditsPack", Views<CreditsStoreView>(3));
+            Engine.SetField(shop, "m_InAppProducts", Views<InAppView>(14));
+            Engine.SetField(shop, "m_ArenaLimitedCrates", Array.ConvertAll(Views<LimitedCrateOffer>(7), offer => Sized(offer, 3)));
+            Engine.SetField(Root<CratesSectionView>(), "m_CrateSlots", Views<SlotCrateView>(4));
+            Engine.GetField<UnityEngine.UI.Toggle[]>(Sized(Root<CollectionViewManager>(), 5), "m_Toggles")[0].isOn = true;
+            Sized(Root<FieldCardsCollectionFilteredView>(), 17);
+            Sized(Root<FrigateCardsCollectionView>(), 6);
+            Sized(Root<DetailedFieldCardOverview>(), 10);
+            Sized(Root<DetailedFrigateOverview>(), 10);
+            Sized(Root<DeckViewManager>(), 4);
+            Sized(Root<PlayerLvlUpView>(), 6);
             Sized(Root<GameEventViewManager>(), 2);
             Sized(Root<SpriteAnimation>(), 2);
             Root<FortuneWheelManager>();
-            Root<NetworkManager>().gameObject.AddComponent<PhotonView>();
+            NetworkManager network = Root<NetworkManager>();
+            network.gameObject.AddComponent<PhotonView>();
+            Engine.SetField(network, "m_CacheTips", new System.Collections.Generic.List<string> { "TIP_1" });
             Root<SplashView>();
+            Sized(Root<PortraitViewManager>(), 48);
+            MenuSettingsView settings = Sized(Root<MenuSettingsView>(), 2);
+            Engine.SetField(settings, "m_LblCurrentLanguage", Root<UnityEngine.UI.Text>("Language"));
+            Sized(Root<OnboardingView>(), 4);
+            Sized(Root<CollectionTutorial>(), 4).gameObject.SetActive(false);
+            Root<CratesTutorial>().gameObject.SetActive(false);
+            BattleResultAndRewardView result = Sized(Root<BattleResultAndRewardView>(), 4);
+            Engine.SetField(result, "m_Fader", Root<UnityEngine.UI.Image>("Fader").gameObject.AddComponent<ImageFadeInOut>());
+            Engine.SetField(Root<RewardSummaryView>(), "m_Rewards", new System.Collections.Generic.List<SimplifiedRewardView>(Views<SimplifiedRewardView>(8)));
         }
 
         static void BuildGame()
         {
+            // The battle camera looks down on the field (GameArea's plane) from where its intro tween ends.
+            Camera camera = Root<Camera>("Main Camera");
+            camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            Vector3 cameraEnd = new Vector3(0f, 8.66f, 0f);
             GameManager gameManager = Root<GameManager>();
             Engine.SetField(gameManager, "m_DatabaseName", DatabaseName);
+            Engine.SetField(gameManager, "m_GameCamera", camera);
+            Engine.SetField(gameManager, "m_BackgroundCamera", Root<Camera>("Background Camera"));
+            Engine.SetField(gameManager, "m_CameraStart", cameraEnd + Vector3.up * 4f);
+            Engine.SetField(gameManager, "m_CameraEnd", cameraEnd);
+            Engine.SetField(gameManager, "m_CameraTime", 2f);
+            Engine.SetField(gameManager, "m_Ac", new AnimationCurve());
+            Engine.SetField(gameManager, "m_PlayerStars", Stars(PlayerType.Human));
+            Engine.SetField(gameManager, "m_EnemyStars", Stars(PlayerType.Cpu));
+            Engine.SetField(gameManager, "m_BRHumanStars", Sized(Root<StarFxController>("Human Result Stars"), 3));
+            Engine.SetField(gameManager, "m_BRCpuStars", Sized(Root<StarFxController>("Cpu Result Stars"), 3));
+            Engine.SetField(gameManager, "m_CpuName", Root<UnityEngine.UI.Text>("CpuName"));
             Root<BattleManager>();
-            Root<GameArea>().gameObject.AddComponent<PhotonView>();
+            GameArea area = Root<GameArea>();
+            area.gameObject.AddComponent<PhotonView>();
+            Engine.SetField(area, "m_PlayerTauntMessage", Taunt("Player Taunt"));
+            Engine.SetField(area, "m_CpuTauntMessage", Taunt("Cpu Taunt"));
+            Engine.SetField(area, "m_GameCamera", camera);
+            Engine.SetField(area, "m_UiCamera", Root<Camera>("UI Camera"));
+            Engine.SetField(area, "m_ReferenceResolution", new Vector2(Screen.width, Screen.height));
+            Engine.SetField(area, "m_Lanes", 3);
+            Engine.SetField(area, "m_FieldAmount", 0.8f);
+            Engine.SetField(area, "m_DeployThreshold", 0.5f);
+            Engine.SetField(area, "m_ExtraDeployThreshold", 0.1f);
+            Engine.SetField(area, "m_EmptyDeployThreshold", 0.2f);
+            Engine.SetField(area, "m_NoDeployThreshold", 0.05f);
             Root<CpuController>();
+            Sized(Root<SpriteAnimation>(), 2);
             Root<GameCamera>();
-            Root<CardViewManager>();
+            Engine.SetField(Root<CardViewManager>(), "m_TimeLeftThreshold", 0.1f);
             Root<InGameNetworkManager>();
+        }
+
+        /// <summary>
+        /// The star a frigate's lost hull third sends flying to the other side's count: three stars, each with its path.
+        /// </summary>
+        static HullStarsAnimator Stars(PlayerType owner)
+        {
+            HullStarsAnimator stars = Root<HullStarsAnimator>(owner + " Stars");
+            Engine.SetField(stars, "m_Group", stars.gameObject.AddComponent<CanvasGroup>());
+            Engine.SetField(stars, "m_Owner", owner);
+            foreach (string field in new[] { "m_StarsTransforms", "m_StarsInitTransforms", "m_StarsFinalTransforms" })
+                Engine.SetField(stars, field, Array.ConvertAll(new int[3], i => new GameObject("Star").transform));
+            return stars;
+        }
+
+        static TauntMessageView Taunt(string name)
+        {
+            TauntMessageView view = Root<TauntMessageView>(name);
+            Engine.SetField(view, "m_CanvasGroup", view.gameObject.AddComponent<CanvasGroup>());
+            Engine.SetField(view, "m_TauntMessage", Root<UnityEngine.UI.Text>(name + " Text"));
+            Engine.SetField(view, "m_Portrait", Root<UnityEngine.UI.Image>(name + " Portrait"));
+            return view;
         }
 
         static void BuildStarter()

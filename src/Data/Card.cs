@@ -235,11 +235,12 @@ namespace Data
         }
 
         /// <summary>
-        /// Only a ready card deploys; the cooldown then starts over.
+        /// A card deploys once ready, or within the card views' time-left threshold of it (GameArea then
+        /// delays the spawn by the cooldown left); the cooldown then starts over.
         /// </summary>
         public bool Deploy()
         {
-            if (!ready)
+            if (!ready && normalizedTime < 1f - Core.Singleton<Interface.CardViewManager>.instance.timeLeftThreshold)
                 return false;
             m_CurrentTime = 0f;
             return true;

@@ -26,7 +26,7 @@ namespace CloudOnce
 
 			/// <summary>
 			/// Reads the cloud variables back from the cloud file; OnCloudLoadComplete follows next
-			/// frame, false when nothing was ever saved.
+			/// frame. A cloud that was never saved to loads as empty.
 			/// </summary>
 			public static void Load()
 			{
@@ -111,7 +111,7 @@ namespace CloudOnce
 		{
 			var values = Values;
 			if (!File.Exists(FilePath))
-				return false;
+				return true;
 			var read = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FilePath));
 			values.Clear();
 			foreach (var pair in read)

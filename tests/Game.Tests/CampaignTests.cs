@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using Data;
+using Interface;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>J6: the story campaign: acts, their missions, a mission's battle, and the frontier a win moves.</summary>
+    public class CampaignTests : GameTest
+    {
+        [Fact]
+        public void AnActsOpenMissionStartsItsBattle()
+        {
+            Boot();
+            Find<ModeSelectionView>().CampaignBtnClicked();
+            // The five act views show acts 4..0; only the player's act is open.
+            List<ActView> acts = Engine.GetField<List<ActView>>(Find<ActsViewManager>(), "m_StoryActs");
+            Assert.False(Engine.GetField<GameObject>(acts[4], "m_LockedMask").activeSelf);
+            Assert.True(Engine.GetField<GameObject>(acts[3], "m_LockedMask").activeSelf);
+
+            acts[4].ActPressed();
+            MissionDetailedView mission = Find<MissionDetailedView>();
+            Assert.True(Engine.GetField<GameObject>(mission, "m_BattleBtn").activeSelf);
+            mission.BattleBtnClicked();
+            Engine.RunFrames(1);
+
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            PlayerManager player = PlayerManager.Instance;
+            Assert.Equal((0, 0), (player.activeActMission.actId, player.activeActMission.missionId));
+            Assert.Equal(GameMode.OfflineCampaign, player.gameMode);
+            Assert.True(player.playingCampaign);
+            Assert.Contains(Engine.log, line => line.StartsWith("[FB] LogAppEvent OFFLINE_BATTLE"));
+        }
+
+        static void Complete(int act, int mission)
+        {
+            PlayerManager.Instance.SetActiveActMission(act, mission);
+            PlayerManager.Instance.CompleteStoryMission();
+        }
+
+        static (int, int) Frontier()
+        {
+            return (PlayerManager.Instance.maxUnlockedAct, PlayerManager.Instance.maxUnlockedMission);
+        }
+
+        [Fact]
+        public void OnlyTheFrontierMissionMovesProgressAndABootRebuildsItWithItsRewards()
+        {
+            Boot();
+            Complete(0, 0);
+            Assert.Equal((0, 1), Frontier());
+            Complete(0, 0);
+            Complete(0, 5);
+            Assert.Equal((0, 1), Frontier());
+            Assert.False(PlayerManager.Instance.MissionCompleted(0, 5));
+
+            for (int mission = 1; mission < 10; mission++)
+                Complete(0, mission);
+            Assert.Equal((1, 0), Frontier());
+            Assert.False(PlayerManager.Instance.PortraitUnlocked(0, 1));
+            Assert.False(PlayerManager.Instance.FrigateUnlocked(3));
+
+            // The next launch reads "StoryMode" and grants the avatar and frigate of every completed mission.
+            Boot();
+            Assert.Equal((1, 0), Frontier());
+            Assert.False(PlayerManager.Instance.inTutorial);
+            Assert.True(PlayerManager.Instance.PortraitUnlocked(0, 1));
+            Assert.True(PlayerManager.Instance.FrigateUnlocked(3));
+            Assert.True(PlayerManager.Instance.FrigateUnlocked(2));
+
+            // The last mission of the last act is marked but the frontier stays on it.
+            for (int mission = 0; mission < 10; mission++)
+                Complete(1, mission);
+            Assert.Equal((1, 9), Frontier());
+            Assert.True(PlayerManager.Instance.MissionCompleted(1, 9));
+        }
+    }
+}

@@ -1,0 +1,152 @@
+using System.Linq;
+using Data;
+using Interface;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>J15 crates: slot crates (timer, gem and video skip), store cargo crates, free capsules and the crown shipment, opened in the reward view.</summary>
+    public class CratesTests : GameTest
+    {
+        static PlayerManager player { get { return PlayerManager.Instance; } }
+        static Database database { get { return DataManager.Instance.gameDatabase; } }
+
+        static SlotCrateView Slot(int i) { return Engine.GetField<SlotCrateView[]>(Find<CratesSectionView>(), "m_CrateSlots")[i]; }
+
+        static void Click(IPointerClickHandler view) { view.OnPointerClick(new PointerEventData(null)); }
+
+        static void Skip(float seconds)
+        {
+            float step = Engine.deltaTime;
+            Engine.deltaTime = seconds / 10;
+            try { Engine.RunFrames(10); } finally { Engine.deltaTime = step; }
+            Engine.RunFrames(1);
+        }
+
+        /// <summary>Units held, counting the one a card's unlock takes.</summary>
+        static int CardsOwned() { return player.fieldCards.collection.Sum(c => c.unitsForLvlUp + (c.unlocked ? 1 : 0)); }
+
+        /// <summary>Taps through the reward view, each tap once its screen has appeared, until it returns to the menu it came from.</summary>
+        static void TapThroughRewards()
+        {
+            BattleResultAndRewardView view = Find<BattleResultAndRewardView>();
+            for (int i = 0; i < 40 && MenuManager.instance.currentMenu == MenuType.OpenFreeCrate; i++)
+            {
+                for (int f = 0; f < 150 && !Engine.GetField<bool>(view, "m_AllowInteraction"); f++)
+                    Engine.Step();
+                view.ProcessTap();
+            }
+            Engine.RunSeconds(2);
+        }
+
+        [Fact]
+        public void ASlotCrateOpensAfterItsTimerAndGrantsWhatItsDefinitionSays()
+        {
+            Boot();
+            player.AddCrateToTheQueene(CrateType.Rare, 0);
+            MenuManager.instance.ShowCratesMenu();
+            Click(Slot(0));
+            Find<UnlockCrateDetailView>().StartOpeningBtnClicked();
+            Assert.Equal((int)CrateState.Processing, player.pendingCrates[0].crateState);
+
+            Skip(database.cratesOpeningTimeCost[(int)CrateType.Rare] + 1);
+            Assert.Equal((int)CrateState.ReadyToCollect, player.pendingCrates[0].crateState);
+            int coins = player.playerCoins, gems = player.playerGems;
+            int cards = CardsOwned();
+            Click(Slot(0));
+            TapThroughRewards();
+
+            CrateDefinition crate = database.sectors[0].crates[(int)CrateType.Rare];
+            Assert.Empty(player.pendingCrates);
+            Assert.InRange(player.playerCoins - coins, crate.minCredits, crate.maxCredits - 1);
+            Assert.InRange(player.playerGems - gems, crate.minGems, crate.maxGems);
+            Assert.Equal(crate.numberOfCards, CardsOwned() - cards);
+            Assert.Equal(MenuType.Crates, MenuManager.instance.currentMenu);
+        }
+
+        [Fact]
+        public void AGemSkipMakesACrateReadyAndIsRefusedWithoutGemsOrWhileAnotherOpens()
+        {
+            Boot();
+            player.AddCrateToTheQueene(CrateType.Common, 0);
+            player.AddCrateToTheQueene(CrateType.Epic, 0);
+            MenuManager.instance.ShowCratesMenu();
+            Click(Slot(0));
+            Find<UnlockCrateDetailView>().StartOpeningBtnClicked();
+            Click(Slot(1));
+            Find<UnlockCrateDetailView>().StartOpeningBtnClicked();
+            Assert.Equal(0, player.processingSlot);
+            Assert.Equal(0, player.pendingCrates[1].crateState);
+
+            int price = database.cratesOpeningGemsCost[(int)CrateType.Epic];
+            player.UpdatePlayerGems(price - 1 - player.playerGems);
+            Find<UnlockCrateDetailView>().OpenWithGemsBtnClicked();
+            Engine.RunSeconds(2);
+            Assert.Equal(0, player.pendingCrates[1].crateState);
+            Assert.Equal(price - 1, player.playerGems);
+
+            player.UpdatePlayerGems(1);
+            Find<UnlockCrateDetailView>().OpenWithGemsBtnClicked();
+            Engine.RunSeconds(2);
+            Assert.Equal((int)CrateState.ReadyToCollect, player.pendingCrates[1].crateState);
+            Assert.Equal(0, player.playerGems);
+            Assert.Equal(0, player.processingSlot);
+
+            Click(Slot(0));
+            Find<UnlockCrateDetailView>().VideoBtnClicked();
+            Assert.Equal((int)CrateState.ReadyToCollect, player.pendingCrates[0].crateState);
+            Assert.Equal(-1, player.processingSlot);
+        }
+
+        [Fact]
+        public void AStoreCargoCrateIsBoughtWithGemsAndOpensAtOnce()
+        {
+            Boot();
+            MenuManager.instance.ShowShopMenu();
+            CargoCrateView cargo = Engine.GetField<CargoCrateView[]>(Find<ShopViewManager>(), "m_CargoCrates")[0];
+            int price = database.crateCostInGems[0], coins = player.playerCoins;
+            player.UpdatePlayerGems(price - 1 - player.playerGems);
+            Click(cargo);
+            Find<UnlockCrateDetailView>().BuyBtnClicked();
+            Engine.RunSeconds(2);
+            Assert.Equal(MenuType.Shop, MenuManager.instance.currentMenu);
+            Assert.Equal(price - 1, player.playerGems);
+
+            player.UpdatePlayerGems(1);
+            Find<UnlockCrateDetailView>().BuyBtnClicked();
+            TapThroughRewards();
+            CrateDefinition crate = database.sectors[0].crates[(int)CrateType.Rare];
+            Assert.Equal(MenuType.Shop, MenuManager.instance.currentMenu);
+            Assert.InRange(player.playerGems, crate.minGems, crate.maxGems);
+            Assert.InRange(player.playerCoins - coins, crate.minCredits, crate.maxCredits - 1);
+        }
+
+        [Fact]
+        public void AFreeCapsuleComesEveryFewHoursAndTheCrownShipmentOpensAContainer()
+        {
+            Boot();
+            MenuManager.instance.ShowCratesMenu();
+            int capsules = player.accumulatedCrates, coins = player.playerCoins, gems = player.playerGems;
+            Find<CratesSectionView>().OpenFreeCrate();
+            TapThroughRewards();
+            Assert.Equal(capsules - 1, player.accumulatedCrates);
+            Assert.InRange(player.playerCoins - coins, database.sectors[0].crates[0].minCredits, database.sectors[0].crates[0].maxCredits - 1);
+            Assert.InRange(player.playerGems - gems, 1, 3);
+            Skip(database.freeCratesTime * 3600 + 1);
+            Assert.Equal(capsules, player.accumulatedCrates);
+
+            for (int i = 0; i < database.winsToShipment; i++)
+                player.IncrementCrownVictories();
+            coins = player.playerCoins;
+            Find<CratesSectionView>().CrownCrateClicked();
+            TapThroughRewards();
+            Assert.True(player.crownCoolDown);
+            Assert.InRange(player.playerCoins - coins, database.sectors[0].crates[(int)CrateType.Rare].minCredits, database.sectors[0].crates[(int)CrateType.Rare].maxCredits - 1);
+            Skip(database.waitToNext + 1);
+            Assert.False(player.crownCoolDown);
+            Assert.Equal(0, player.crownVictories);
+        }
+    }
+}

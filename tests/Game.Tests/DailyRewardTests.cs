@@ -1,0 +1,49 @@
+using Data;
+using Interface;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>J18 the daily reward calendar, claimed from its popup on the crates tab.</summary>
+    public class DailyRewardTests : GameTest
+    {
+        static PlayerManager player { get { return PlayerManager.Instance; } }
+
+        static void Skip(float seconds)
+        {
+            float step = Engine.deltaTime;
+            Engine.deltaTime = seconds / 10;
+            try { Engine.RunFrames(10); } finally { Engine.deltaTime = step; }
+            Engine.RunFrames(1);
+        }
+
+        [Fact]
+        public void TodaysRewardIsGrantedOnceAndTheNextOneADayLater()
+        {
+            Boot();
+            MenuManager.instance.ShowCratesMenu();
+            int gems = player.playerGems, today = player.dailyRewards[0].amount;
+            Find<CratesSectionView>().BtnDailyRewardPressed();
+            Find<DailyRewardPopup>().ClaimBtnClicked();
+            Find<DailyRewardPopup>().ClaimBtnClicked();
+            Engine.RunSeconds(2);
+            Assert.Equal(gems + today, player.playerGems);
+            Assert.True(player.dailyRewards[0].claimed);
+            Assert.Equal(1, player.dailyRewardDay);
+
+            Boot();
+            Assert.True(player.dailyRewards[0].claimed);
+            Assert.Equal(1, player.dailyRewardDay);
+            MenuManager.instance.ShowCratesMenu();
+            Find<CratesSectionView>().BtnDailyRewardPressed();
+            Find<DailyRewardPopup>().ClaimBtnClicked();
+            Assert.False(player.dailyRewards[1].claimed);
+
+            Skip(DataManager.Instance.gameDatabase.dailyRewardDayDuration + 1);
+            Find<DailyRewardPopup>().ClaimBtnClicked();
+            Assert.True(player.dailyRewards[1].claimed);
+            Assert.Equal(MenuType.OpenFreeCrate, MenuManager.instance.currentMenu);
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System.IO;
+using Interface;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>J30 exit through the exit pop-up; J31 the developer hooks on MenuManager.</summary>
+    public class ExitAndCheatsTests : GameTest
+    {
+        [Fact]
+        public void ConfirmingTheExitPopUpQuitsTheApp()
+        {
+            Boot();
+            MenuManager.instance.ShowExitPopUp();
+            Find<ExitPopUpView>().ExitApp();
+            Engine.RunFrames(1);
+            Assert.True(Application.quitRequested);
+            Assert.Contains("[GA] LogEvent ExitPopUpView ExitBtnConfirmed Splash 0", Engine.log);
+        }
+
+        [Fact]
+        public void DecliningTheExitPopUpKeepsTheAppRunning()
+        {
+            Boot();
+            MenuManager.instance.ShowExitPopUp();
+            Find<ExitPopUpView>().DisableExitPopUp();
+            Engine.RunSeconds(1);
+            Assert.False(Application.quitRequested);
+            Assert.Null(Find<ExitPopUpView>());
+        }
+
+        [Fact]
+        public void CheatButtonsAddTwentyAndDeleteFileStartsANewPlayer()
+        {
+            Boot();
+            PlayerManager player = PlayerManager.Instance;
+            int gems = player.playerGems, elixir = player.playerElixir, chips = player.playerChips;
+            MenuManager.instance.BtnCheetosGem();
+            MenuManager.instance.BtnCheetosElixir();
+            MenuManager.instance.BtnCheetosChips();
+            Assert.Equal(gems + 20, player.playerGems);
+            Assert.Equal(elixir + 20, player.playerElixir);
+            Assert.Equal(chips + 20, player.playerChips);
+            player.UpdatePlayerName("Cheater");
+
+            MenuManager.instance.BtnCheetosDeleteFile();
+            Assert.False(File.Exists(Path.Combine(m_DataPath, "playerInfo.tsa")));
+            Assert.False(PlayerPrefs.HasKey("PlayerName"));
+            Application.Quit();
+            Engine.Step();
+            Boot();
+            Assert.Equal(gems, PlayerManager.Instance.playerGems);
+            Assert.NotEqual("Cheater", PlayerManager.Instance.playerName);
+        }
+    }
+}

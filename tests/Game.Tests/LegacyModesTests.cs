@@ -1,0 +1,60 @@
+using Data;
+using Interface;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>J10 and J11: the training preview and the legacy timed events show their previews, but their battle button starts nothing.</summary>
+    public class LegacyModesTests : GameTest
+    {
+        static void AssertBattleButtonStartsNothing()
+        {
+            Find<MissionViewManager>().BtnBattleClicked();
+            Engine.RunFrames(1);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void TheTrainingPreviewShowsTheCampaignOpponentAndStartsNoBattle()
+        {
+            Boot();
+            PlayerManager player = PlayerManager.Instance;
+            Find<TrainningPopUpView>().GoToTrainningMode();
+            Assert.Equal(MenuType.TrainingPreview, MenuManager.instance.currentMenu);
+            Assert.True(player.trainingBattle);
+            Assert.Same(player.gameEvents[0], player.activeEvent);
+            Assert.Same(player.activeCampaign.stageToBattle.deck, DataManager.Instance.enemyDeck);
+            AssertBattleButtonStartsNothing();
+        }
+
+        [Fact]
+        public void AClosedEventOpensWithACapsuleAnOpenOneShowsItsPreviewAndAnOverdueOneCloses()
+        {
+            Boot();
+            PlayerManager player = PlayerManager.Instance;
+            GameEventViewManager events = Find<GameEventViewManager>();
+            Assert.True(player.gameEvents[1].eventClose);
+
+            events.GameEventClicked(1);
+            Assert.False(player.gameEvents[1].eventClose);
+            Assert.Equal(MenuType.OpenFreeCrate, MenuManager.instance.currentMenu);
+            Assert.Equal(CrateType.Capsule2, Engine.GetField<CrateType>(MenuManager.instance, "m_CrateToOpen"));
+
+            events.GameEventClicked(1);
+            Assert.Equal(MenuType.EventPreview, MenuManager.instance.currentMenu);
+            Assert.Same(player.gameEvents[1], player.activeEvent);
+            Assert.True(player.PlayingHardEvent());
+            AssertBattleButtonStartsNothing();
+
+            // An event whose time ran out is closed again and its timer moved into the future.
+            Boot();
+            Assert.False(PlayerManager.Instance.gameEvents[1].eventClose);
+            PlayerPrefs.SetString("event1Timer", UnbiasedTime.Instance.Now().AddSeconds(-1).ToBinary().ToString());
+            Engine.RunFrames(1);
+            Assert.True(PlayerManager.Instance.gameEvents[1].eventClose);
+            Assert.True(DataManager.Instance.GetEventTimer(1) > UnbiasedTime.Instance.Now());
+        }
+    }
+}

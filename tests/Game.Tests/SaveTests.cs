@@ -1,0 +1,111 @@
+using System.IO;
+using Data;
+using Interface;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>J21 local save and load; J22 cloud save and load through the CloudOnce stand-in.</summary>
+    public class SaveTests : GameTest
+    {
+        [Fact]
+        public void SaveAllThenAFreshBootLoadsTheSameCardsDecksCratesAndStory()
+        {
+            Boot();
+            PlayerManager player = PlayerManager.Instance;
+            Card card = player.fieldCards.collection.Find(c => !c.unlocked);
+            player.IncrementUnitsOfCard(card.id, 3);
+            player.ModifySelectedDeck(2);
+            player.RefreshCurrentDeck(1, card.id);
+            player.AddCrateToTheQueene(CrateType.Epic, 1);
+            player.SetActiveActMission(0, 0);
+            player.CompleteStoryMission();
+            SaveLoadManager.SaveAll();
+
+            Boot();
+            player = PlayerManager.Instance;
+            Assert.True(player.GetCard(card.id).unlocked);
+            Assert.Equal(card.unitsForLvlUp, player.GetCard(card.id).unitsForLvlUp);
+            Assert.Equal(2, player.currentDeck);
+            Assert.Equal(card.id, player.playerDecks[2].playerDeck[0]);
+            Assert.Equal((int)CrateType.Epic, Assert.Single(player.pendingCrates).crateType);
+            Assert.True(player.MissionCompleted(0, 0));
+            Assert.Equal(1, player.maxUnlockedMission);
+        }
+
+        [Fact]
+        public void AnOldSaveIsWipedOnceKeepingNameAndAvatarsAndTheResetPopUpPaysGems()
+        {
+            Boot();
+            PlayerManager.Instance.UpdatePlayerName("Veteran");
+            PlayerManager.Instance.UnlockPortrait(0, 0);
+            PlayerManager.Instance.UpdatePlayerCoins(900);
+            PlayerPrefs.DeleteKey("ResetBalancing_1.18.2");
+            PlayerPrefs.Save();
+
+            Boot();
+            PlayerManager player = PlayerManager.Instance;
+            Database database = DataManager.Instance.gameDatabase;
+            Assert.Equal(database.playerInitialCoins, player.playerCoins);
+            Assert.Equal("Veteran", player.playerName);
+            Assert.True(player.PortraitUnlocked(0, 0));
+            MenuManager.instance.ShowEventMenu();
+            Find<ResetPopupView>().CloseResetPopUp();
+            Engine.RunSeconds(2);
+            Assert.Equal(database.playerInitialGems + 250, player.playerGems);
+            Assert.True(player.resetPopUpShowed);
+        }
+
+        static MenuSettingsView OpenSettings()
+        {
+            Find<GameEventViewManager>().SettingsBtnClicked();
+            return Find<MenuSettingsView>();
+        }
+
+        static bool Shown(Object popup, string button)
+        {
+            return Engine.GetField<GameObject>(popup, button).activeSelf;
+        }
+
+        [Fact]
+        public void CloudSaveThenRestoreOnAWipedDeviceBringsThePlayerBack()
+        {
+            Boot();
+            PlayerManager player = PlayerManager.Instance;
+            Card card = player.fieldCards.collection.Find(c => !c.unlocked);
+            player.IncrementUnitsOfCard(card.id, 3);
+            player.UpdatePlayerCoins(700);
+            player.UpdatePlayerName("Cloudy");
+            player.SetActiveActMission(0, 0);
+            player.CompleteStoryMission();
+            int coins = player.playerCoins;
+
+            OpenSettings().SaveProgress();
+            Engine.RunFrames(2);
+            SaveCloudPopUp save = Find<SaveCloudPopUp>();
+            Assert.True(Shown(save, "m_BtnYes"));
+            save.BtnAccept();
+            Engine.RunFrames(2);
+            Assert.True(Shown(save, "m_BtnOK"));
+            Assert.True(File.Exists(Path.Combine(m_DataPath, "CloudOnceCloud.json")));
+
+            SaveLoadManager.DeleteAll();
+            Boot();
+            player = PlayerManager.Instance;
+            Assert.False(player.GetCard(card.id).unlocked);
+            OpenSettings().RestoreProgress();
+            Engine.RunFrames(2);
+            LoadCloudPopUp load = Find<LoadCloudPopUp>();
+            Assert.True(Shown(load, "m_BtnLoad"));
+            load.LoadButtonClicked();
+
+            Assert.Equal(coins, player.playerCoins);
+            Assert.Equal("Cloudy", player.playerName);
+            Assert.True(player.GetCard(card.id).unlocked);
+            Assert.True(player.MissionCompleted(0, 0));
+            Boot();
+            Assert.Equal(coins, PlayerManager.Instance.playerCoins);
+        }
+    }
+}
