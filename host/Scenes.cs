@@ -93,7 +93,7 @@ namespace Host
                     field.SetValue(menu, new GameObject(field.Name).AddComponent<CanvasGroup>().gameObject);
             Root<StatusViewManager>();
             Root<GameModeView>();
-            Sized(Root<ModeSelectionView>(), 3);
+            Engine.SetField(Sized(Root<ModeSelectionView>(), 3), "m_CacheTips", new System.Collections.Generic.List<string> { "TIP_1" });
             Engine.SetField(Sized(Root<ActsViewManager>(), 10), "m_StoryActs", new System.Collections.Generic.List<ActView>(Views<ActView>(5)));
             Sized(Root<ActMissionsView>(), 10);
             Root<OnlineArenaView>();
@@ -126,8 +126,7 @@ namespace Host
             Engine.SetField(network, "m_CacheTips", new System.Collections.Generic.List<string> { "TIP_1" });
             Root<SplashView>();
             Sized(Root<PortraitViewManager>(), 48);
-            MenuSettingsView settings = Sized(Root<MenuSettingsView>(), 2);
-            Engine.SetField(settings, "m_LblCurrentLanguage", Root<UnityEngine.UI.Text>("Language"));
+            Sized(Root<MenuSettingsView>(), 2);
             Sized(Root<OnboardingView>(), 4);
             Sized(Root<CollectionTutorial>(), 4).gameObject.SetActive(false);
             Root<CratesTutorial>().gameObject.SetActive(false);
@@ -154,12 +153,11 @@ namespace Host
             Engine.SetField(gameManager, "m_EnemyStars", Stars(PlayerType.Cpu));
             Engine.SetField(gameManager, "m_BRHumanStars", Sized(Root<StarFxController>("Human Result Stars"), 3));
             Engine.SetField(gameManager, "m_BRCpuStars", Sized(Root<StarFxController>("Cpu Result Stars"), 3));
-            Engine.SetField(gameManager, "m_CpuName", Root<UnityEngine.UI.Text>("CpuName"));
             Root<BattleManager>();
             GameArea area = Root<GameArea>();
             area.gameObject.AddComponent<PhotonView>();
-            Engine.SetField(area, "m_PlayerTauntMessage", Taunt("Player Taunt"));
-            Engine.SetField(area, "m_CpuTauntMessage", Taunt("Cpu Taunt"));
+            Engine.SetField(area, "m_PlayerTauntMessage", Root<TauntMessageView>("Player Taunt"));
+            Engine.SetField(area, "m_CpuTauntMessage", Root<TauntMessageView>("Cpu Taunt"));
             Engine.SetField(area, "m_GameCamera", camera);
             Engine.SetField(area, "m_UiCamera", Root<Camera>("UI Camera"));
             Engine.SetField(area, "m_ReferenceResolution", new Vector2(Screen.width, Screen.height));
@@ -187,15 +185,6 @@ namespace Host
             foreach (string field in new[] { "m_StarsTransforms", "m_StarsInitTransforms", "m_StarsFinalTransforms" })
                 Engine.SetField(stars, field, Array.ConvertAll(new int[3], i => new GameObject("Star").transform));
             return stars;
-        }
-
-        static TauntMessageView Taunt(string name)
-        {
-            TauntMessageView view = Root<TauntMessageView>(name);
-            Engine.SetField(view, "m_CanvasGroup", view.gameObject.AddComponent<CanvasGroup>());
-            Engine.SetField(view, "m_TauntMessage", Root<UnityEngine.UI.Text>(name + " Text"));
-            Engine.SetField(view, "m_Portrait", Root<UnityEngine.UI.Image>(name + " Portrait"));
-            return view;
         }
 
         static void BuildStarter()

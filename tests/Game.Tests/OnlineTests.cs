@@ -109,6 +109,7 @@ namespace Game.Tests
             ReturnFromBattle(MenuType.BattleResultWin);
             int won = Player.campaignPoints - 395;
             Assert.InRange(won, 10, 30);
+            Assert.Equal("+" + won, Engine.GetField<Text>(Find<BattleResultAndRewardView>(), "m_LblTrophies").text);
             Assert.Equal(1, Player.campaignSector);
             Assert.Equal(1, Player.AvailableSlot());
             Assert.Equal(1, PlayerPrefs.GetInt("firstTimeWE"));
