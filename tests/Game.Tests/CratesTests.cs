@@ -17,29 +17,8 @@ namespace Game.Tests
 
         static void Click(IPointerClickHandler view) { view.OnPointerClick(new PointerEventData(null)); }
 
-        static void Skip(float seconds)
-        {
-            float step = Engine.deltaTime;
-            Engine.deltaTime = seconds / 10;
-            try { Engine.RunFrames(10); } finally { Engine.deltaTime = step; }
-            Engine.RunFrames(1);
-        }
-
         /// <summary>Units held, counting the one a card's unlock takes.</summary>
         static int CardsOwned() { return player.fieldCards.collection.Sum(c => c.unitsForLvlUp + (c.unlocked ? 1 : 0)); }
-
-        /// <summary>Taps through the reward view, each tap once its screen has appeared, until it returns to the menu it came from.</summary>
-        static void TapThroughRewards()
-        {
-            BattleResultAndRewardView view = Find<BattleResultAndRewardView>();
-            for (int i = 0; i < 40 && MenuManager.instance.currentMenu == MenuType.OpenFreeCrate; i++)
-            {
-                for (int f = 0; f < 150 && !Engine.GetField<bool>(view, "m_AllowInteraction"); f++)
-                    Engine.Step();
-                view.ProcessTap();
-            }
-            Engine.RunSeconds(2);
-        }
 
         [Fact]
         public void ASlotCrateOpensAfterItsTimerAndGrantsWhatItsDefinitionSays()

@@ -10,14 +10,6 @@ namespace Game.Tests
     {
         static PlayerManager player { get { return PlayerManager.Instance; } }
 
-        static void Skip(float seconds)
-        {
-            float step = Engine.deltaTime;
-            Engine.deltaTime = seconds / 10;
-            try { Engine.RunFrames(10); } finally { Engine.deltaTime = step; }
-            Engine.RunFrames(1);
-        }
-
         [Fact]
         public void TodaysRewardIsGrantedOnceAndTheNextOneADayLater()
         {

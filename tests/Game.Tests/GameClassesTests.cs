@@ -11,14 +11,6 @@ namespace Game.Tests
         static PlayerManager player { get { return PlayerManager.Instance; } }
         static Database database { get { return DataManager.Instance.gameDatabase; } }
 
-        /// <summary>Runs the loop for the given seconds in ten long frames.</summary>
-        static void Skip(float seconds)
-        {
-            float step = Engine.deltaTime;
-            Engine.deltaTime = seconds / 10;
-            try { Engine.RunFrames(10); } finally { Engine.deltaTime = step; }
-        }
-
         [Fact]
         public void ASlotCrateIsReadyOnceItsOpeningTimeHasPassedOnTheEngineClockAndNotBefore()
         {

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using Data;
 using Host;
+using Interface;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +26,28 @@ namespace Game.Tests
         protected static T Find<T>() where T : UnityEngine.Object
         {
             return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        /// <summary>Runs the loop for the given seconds in ten long frames, then one ordinary frame.</summary>
+        protected static void Skip(float seconds)
+        {
+            float step = Engine.deltaTime;
+            Engine.deltaTime = seconds / 10;
+            try { Engine.RunFrames(10); } finally { Engine.deltaTime = step; }
+            Engine.RunFrames(1);
+        }
+
+        /// <summary>Taps through the reward view, each tap once its screen has appeared, until it returns to the menu it came from.</summary>
+        protected static void TapThroughRewards()
+        {
+            BattleResultAndRewardView view = Find<BattleResultAndRewardView>();
+            for (int i = 0; i < 40 && MenuManager.instance.currentMenu == MenuType.OpenFreeCrate; i++)
+            {
+                for (int f = 0; f < 150 && !Engine.GetField<bool>(view, "m_AllowInteraction"); f++)
+                    Engine.Step();
+                view.ProcessTap();
+            }
+            Engine.RunSeconds(2);
         }
 
         public void Dispose()

@@ -21,19 +21,6 @@ namespace Game.Tests
             player.UpdatePlayerGems(gems - player.playerGems);
         }
 
-        /// <summary>Taps through the reward view, each tap once its screen has appeared, until it returns to the menu it came from.</summary>
-        static void TapThroughRewards()
-        {
-            BattleResultAndRewardView view = Find<BattleResultAndRewardView>();
-            for (int i = 0; i < 40 && MenuManager.instance.currentMenu == MenuType.OpenFreeCrate; i++)
-            {
-                for (int f = 0; f < 150 && !Engine.GetField<bool>(view, "m_AllowInteraction"); f++)
-                    Engine.Step();
-                view.ProcessTap();
-            }
-            Engine.RunSeconds(2);
-        }
-
         [Fact]
         public void ACardPackIsBoughtWithCreditsWhenTheyReachAndTheDealsAreRefreshedForGems()
         {
