@@ -83,6 +83,21 @@ namespace Game
 				Destroy(gameObject);
 			}
 		}
+
+		/// <summary>
+		/// Looks in the cloud for a game saved on another install; the menu offers it to a player still in the tutorial.
+		/// </summary>
+		void Start()
+		{
+			CloudOnce.Cloud.OnCloudLoadComplete += CloudLoadComplete;
+			CloudOnce.Cloud.Storage.Load();
+		}
+
+		void CloudLoadComplete(bool loaded)
+		{
+			CloudOnce.Cloud.OnCloudLoadComplete -= CloudLoadComplete;
+			PlayerManager.Instance.detectedPreviousGame = loaded;
+		}
 		#endregion
 
 		#region Menu, battle state and portraits

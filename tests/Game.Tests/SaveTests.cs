@@ -94,6 +94,10 @@ namespace Game.Tests
             Boot();
             player = PlayerManager.Instance;
             Assert.False(player.GetCard(card.id).unlocked);
+            MenuManager.instance.ShowEventMenu();
+            Engine.RunFrames(2);
+            Assert.True(PlayerPrefs.HasKey("userAdviced"));
+            Assert.True(Shown(Find<LoadCloudPopUp>(), "m_BtnLoad"));
             OpenSettings().RestoreProgress();
             Engine.RunFrames(2);
             LoadCloudPopUp load = Find<LoadCloudPopUp>();
