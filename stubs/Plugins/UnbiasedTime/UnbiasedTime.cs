@@ -1,4 +1,4 @@
-// Stands in for the Unbiased Time asset (cheat-proof clock): its clock is the engine's, from a date fixed at process start.
+// Stands in for the Unbiased Time asset (cheat-proof clock): its clock is the engine's, from a date fixed at process start, going on across relaunches.
 using System;
 using UnityEngine;
 
@@ -27,12 +27,19 @@ public class UnbiasedTime : MonoBehaviour
 			s_Instance = this;
 	}
 
+	private static float s_LastRealtime;
+	private static double s_EarlierRuns;
+
 	/// <summary>
 	/// The process start date plus the engine's real time since start-up, so running the player
-	/// loop advances it.
+	/// loop advances it; when the engine starts over (a relaunch), the clock goes on from where it was.
 	/// </summary>
 	public DateTime Now()
 	{
-		return s_Epoch.AddSeconds(Time.realtimeSinceStartup);
+		float realtime = Time.realtimeSinceStartup;
+		if (realtime < s_LastRealtime)
+			s_EarlierRuns += s_LastRealtime;
+		s_LastRealtime = realtime;
+		return s_Epoch.AddSeconds(s_EarlierRuns + realtime);
 	}
 }
