@@ -30,7 +30,7 @@ namespace CustomTextFx
 		/// </summary>
 		public void SetTypeWriterText(string text)
 		{
-			m_FullText = text ?? string.Empty;
+			m_FullText = text;
 			m_Playing = false;
 			m_Written = false;
 			label.text = string.Empty;

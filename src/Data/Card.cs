@@ -39,7 +39,7 @@ namespace Data
             get
             {
                 if (m_Definition == null)
-                    m_Definition = DataManager.Instance.gameDatabase.GetCardDefinition(m_Id);
+                    m_Definition = database.GetCardDefinition(m_Id);
                 return m_Definition;
             }
         }

@@ -126,7 +126,7 @@ namespace Game
 		DateTime GetTimer(string key)
 		{
 			long binary;
-			if (PlayerPrefs.HasKey(key) && long.TryParse(PlayerPrefs.GetString(key), out binary))
+			if (long.TryParse(PlayerPrefs.GetString(key), out binary))
 				return DateTime.FromBinary(binary);
 			return UnbiasedTime.Instance.Now();
 		}
@@ -181,8 +181,7 @@ namespace Game
 		{
 			string key = EventKey(index);
 			int hours = index == 0 ? m_Database.defaultEventResetTime : m_Database.hardEventResetTime;
-			DateTime start = PlayerPrefs.HasKey(key) ? GetTimer(key) : UnbiasedTime.Instance.Now();
-			SetTimer(key, start.AddHours(hours));
+			SetTimer(key, GetTimer(key).AddHours(hours));
 		}
 
 		static string EventKey(int index) { return "event" + index + "Timer"; }

@@ -49,10 +49,9 @@ public class AudioController : MonoBehaviour
 			Debug.Log("[Audio] Play " + audioID);
 	}
 
-	public static bool Stop(string audioID)
+	public static void Stop(string audioID)
 	{
 		Debug.Log("[Audio] Stop " + audioID);
-		return true;
 	}
 
 	public static void PlayMusic(string audioID)
@@ -61,10 +60,9 @@ public class AudioController : MonoBehaviour
 			Debug.Log("[Audio] PlayMusic " + audioID);
 	}
 
-	public static bool StopMusic(float fadeOut)
+	public static void StopMusic(float fadeOut)
 	{
 		Debug.Log("[Audio] StopMusic " + fadeOut);
-		return true;
 	}
 
 	public static void PauseAll(float fadeOut)

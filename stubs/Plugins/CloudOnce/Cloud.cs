@@ -19,9 +19,9 @@ namespace CloudOnce
 			/// </summary>
 			public static void Save()
 			{
-				bool saved = CloudVariables.Write();
-				Debug.Log("[CloudOnce] Save: " + saved);
-				Internal.CloudCallback.Raise(() => { if (OnCloudSaveComplete != null) OnCloudSaveComplete(saved); });
+				CloudVariables.Write();
+				Debug.Log("[CloudOnce] Save");
+				Internal.CloudCallback.Raise(() => { if (OnCloudSaveComplete != null) OnCloudSaveComplete(true); });
 			}
 
 			/// <summary>
@@ -30,9 +30,9 @@ namespace CloudOnce
 			/// </summary>
 			public static void Load()
 			{
-				bool loaded = CloudVariables.Read();
-				Debug.Log("[CloudOnce] Load: " + loaded);
-				Internal.CloudCallback.Raise(() => { if (OnCloudLoadComplete != null) OnCloudLoadComplete(loaded); });
+				CloudVariables.Read();
+				Debug.Log("[CloudOnce] Load");
+				Internal.CloudCallback.Raise(() => { if (OnCloudLoadComplete != null) OnCloudLoadComplete(true); });
 			}
 		}
 	}
@@ -101,22 +101,20 @@ namespace CloudOnce
 			Values[key] = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-		internal static bool Write()
+		internal static void Write()
 		{
 			File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
-			return true;
 		}
 
-		internal static bool Read()
+		internal static void Read()
 		{
 			var values = Values;
 			if (!File.Exists(FilePath))
-				return true;
+				return;
 			var read = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FilePath));
 			values.Clear();
 			foreach (var pair in read)
 				values[pair.Key] = pair.Value;
-			return true;
 		}
 	}
 

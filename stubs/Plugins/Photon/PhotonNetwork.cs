@@ -85,7 +85,6 @@ public static class PhotonNetwork
 			return false;
 		Debug.Log("[Photon] CreateRoom " + roomName);
 		s_Room = new Room(roomName, roomOptions ?? new RoomOptions());
-		PhotonHandler.Send("OnCreatedRoom");
 		PhotonHandler.Send("OnJoinedRoom");
 		return true;
 	}
@@ -103,13 +102,9 @@ public static class PhotonNetwork
 	/// </summary>
 	public static void Disconnect()
 	{
-		bool wasConnected = connected;
-		ResetClient();
-		if (wasConnected)
-		{
+		if (connected)
 			Debug.Log("[Photon] Disconnect");
-			PhotonHandler.Send("OnDisconnectedFromPhoton");
-		}
+		ResetClient();
 	}
 
 	private static void ResetClient()

@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered }
+public enum PhotonTargets { All, Others }
 
 public enum DisconnectCause { DisconnectByClientTimeout }
 
-public enum LobbyType : byte { Default = 0, SqlLobby = 2 }
+public enum LobbyType : byte { SqlLobby = 2 }
 
 public enum MatchmakingMode : byte { FillRoom = 0 }
 
@@ -104,14 +104,14 @@ public class Room : RoomInfo
 
 /// <summary>
 /// Network identity of a GameObject. RPC runs [PunRPC] methods of its components: locally for
-/// All/AllBuffered (and MasterClient while this client is the master), nowhere for Others.
+/// All, nowhere for Others.
 /// </summary>
 public class PhotonView : MonoBehaviour
 {
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
 		Debug.Log("[Photon] RPC " + methodName + " to " + target);
-		if (target == PhotonTargets.Others || (target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient))
+		if (target == PhotonTargets.Others)
 			return;
 		var components = new List<MonoBehaviour>();
 		GetComponents(components);

@@ -5,10 +5,9 @@ using UnityEngine;
 
 public static class PlayerPrefsX
 {
-	public static bool SetBool(string name, bool value)
+	public static void SetBool(string name, bool value)
 	{
 		PlayerPrefs.SetInt(name, value ? 1 : 0);
-		return true;
 	}
 
 	public static bool GetBool(string name)
@@ -24,10 +23,9 @@ public static class PlayerPrefsX
 	/// <summary>
 	/// Stored as one string of comma-separated values.
 	/// </summary>
-	public static bool SetIntArray(string key, int[] intArray)
+	public static void SetIntArray(string key, int[] intArray)
 	{
 		PlayerPrefs.SetString(key, string.Join(",", intArray));
-		return true;
 	}
 
 	public static int[] GetIntArray(string key)

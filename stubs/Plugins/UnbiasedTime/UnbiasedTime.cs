@@ -5,6 +5,8 @@ using UnityEngine;
 public class UnbiasedTime : MonoBehaviour
 {
 	private static readonly DateTime s_Epoch = DateTime.Now;
+	private static float s_LastRealtime;
+	private static double s_EarlierRuns;
 	private static UnbiasedTime s_Instance;
 
 	public static UnbiasedTime Instance
@@ -26,9 +28,6 @@ public class UnbiasedTime : MonoBehaviour
 		if (s_Instance == null)
 			s_Instance = this;
 	}
-
-	private static float s_LastRealtime;
-	private static double s_EarlierRuns;
 
 	/// <summary>
 	/// The process start date plus the engine's real time since start-up, so running the player

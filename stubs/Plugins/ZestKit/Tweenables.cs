@@ -1,6 +1,5 @@
 // Stands in for prime31 ZestKit (tween library): tweenables that are not value tweens.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Prime31.ZestKit
@@ -8,11 +7,6 @@ namespace Prime31.ZestKit
 	public abstract class AbstractTweenable : ITweenable
 	{
 		public abstract bool tick();
-
-		public virtual void recycleSelf()
-		{
-			ZestKit.removeTween(this);
-		}
 
 		public bool isRunning()
 		{
@@ -64,44 +58,8 @@ namespace Prime31.ZestKit
 		}
 	}
 
-	/// <summary>
-	/// Runs its tweenables one after another.
-	/// </summary>
-	public class TweenChain : AbstractTweenable
+	public class TweenChain
 	{
-		private readonly List<ITweenable> m_Tweens = new List<ITweenable>();
-		private int m_Current;
-
-		public TweenChain appendTween(ITweenable tween)
-		{
-			m_Tweens.Add(tween);
-			return this;
-		}
-
-		public override void start()
-		{
-			m_Current = 0;
-			if (m_Tweens.Count > 0)
-				m_Tweens[0].start();
-			base.start();
-		}
-
-		public override void stop(bool bringToCompletion = false, bool bringToCompletionImmediately = false)
-		{
-			if (m_Current < m_Tweens.Count)
-				m_Tweens[m_Current].stop(bringToCompletion, bringToCompletionImmediately);
-			base.stop(bringToCompletion, bringToCompletionImmediately);
-		}
-
-		public override bool tick()
-		{
-			while (m_Current < m_Tweens.Count && !m_Tweens[m_Current].isRunning())
-			{
-				if (++m_Current < m_Tweens.Count)
-					m_Tweens[m_Current].start();
-			}
-			return m_Current >= m_Tweens.Count;
-		}
 	}
 
 	/// <summary>

@@ -19,7 +19,7 @@ namespace Prime31.ZestKit
 		private bool m_FromOverridden;
 		private float m_Duration, m_Delay, m_DelayLeft, m_Elapsed, m_DelayBetweenLoops;
 		private int m_Loops, m_LoopsLeft;
-		private bool m_Reversed, m_TimeScaleIndependent, m_ShouldRecycle = true;
+		private bool m_Reversed, m_TimeScaleIndependent;
 		private EaseType m_EaseType;
 		private Action<ITween<T>> m_CompletionHandler;
 
@@ -38,7 +38,7 @@ namespace Prime31.ZestKit
 		public ITween<T> setEaseType(EaseType easeType) { m_EaseType = easeType; return this; }
 		public ITween<T> setDelay(float delay) { m_Delay = delay; return this; }
 		public ITween<T> setCompletionHandler(Action<ITween<T>> tweenCompleted) { m_CompletionHandler = tweenCompleted; return this; }
-		public ITween<T> setRecycleTween(bool shouldRecycleTween) { m_ShouldRecycle = shouldRecycleTween; return this; }
+		public ITween<T> setRecycleTween(bool shouldRecycleTween) { return this; }
 		public ITween<T> setIsTimeScaleIndependent() { m_TimeScaleIndependent = true; return this; }
 
 		public ITween<T> setLoops(LoopType loopType, int loops = 1, float delayBetweenLoops = 0f)
@@ -155,7 +155,7 @@ namespace Prime31.ZestKit
 	{
 		protected override Vector3 lerp(Vector3 from, Vector3 to, float t)
 		{
-			return new Vector3(from.x + (to.x - from.x) * t, from.y + (to.y - from.y) * t, from.z + (to.z - from.z) * t);
+			return from + (to - from) * t;
 		}
 	}
 
@@ -172,11 +172,9 @@ namespace Prime31.ZestKit
 		protected override Quaternion lerp(Quaternion from, Quaternion to, float t)
 		{
 			// Normalised lerp along the shorter arc; t may leave 0..1 for elastic eases.
-			float sign = from.x * to.x + from.y * to.y + from.z * to.z + from.w * to.w < 0f ? -1f : 1f;
-			float x = from.x + (sign * to.x - from.x) * t, y = from.y + (sign * to.y - from.y) * t;
-			float z = from.z + (sign * to.z - from.z) * t, w = from.w + (sign * to.w - from.w) * t;
-			float len = Mathf.Sqrt(x * x + y * y + z * z + w * w);
-			return len > 0f ? new Quaternion(x / len, y / len, z / len, w / len) : to;
+			float sign = Quaternion.Dot(from, to) < 0f ? -1f : 1f;
+			return new Quaternion(from.x + (sign * to.x - from.x) * t, from.y + (sign * to.y - from.y) * t,
+				from.z + (sign * to.z - from.z) * t, from.w + (sign * to.w - from.w) * t).normalized;
 		}
 	}
 

@@ -14,7 +14,6 @@ namespace Prime31.ZestKit
 	{
 		// Advances one frame; true once the tweenable is finished and leaves the runner.
 		bool tick();
-		void recycleSelf();
 		bool isRunning();
 		void start();
 		// bringToCompletion: the target jumps to its end value; bringToCompletionImmediately: the
@@ -22,13 +21,10 @@ namespace Prime31.ZestKit
 		void stop(bool bringToCompletion = false, bool bringToCompletionImmediately = false);
 	}
 
-	public interface ITweenControl : ITweenable
+	public interface ITween<T> : ITweenable where T : struct
 	{
+		void recycleSelf();
 		IEnumerator waitForCompletion();
-	}
-
-	public interface ITween<T> : ITweenControl where T : struct
-	{
 		ITween<T> setEaseType(EaseType easeType);
 		ITween<T> setDelay(float delay);
 		ITween<T> setLoops(LoopType loopType, int loops = 1, float delayBetweenLoops = 0f);

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public static float deltaTime = 1f / 30f;
         public static readonly List<string> log = new List<string>();
-        public static int exceptionCount;
 
         static readonly List<SceneEntry> s_Scenes = new List<SceneEntry>();
         static readonly List<GameObject> s_Objects = new List<GameObject>();
@@ -32,7 +31,6 @@ namespace UnityEngine
         static bool s_InFrame, s_Loading, s_QuitSent;
         internal static int s_Suspend, s_MakingTemplate;
         internal static string s_SceneName;
-        internal static int s_SceneIndex = -1;
 
         #region Control
 
@@ -47,7 +45,7 @@ namespace UnityEngine
             }
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear();
             s_Deferred = new List<GameObject>();
-            s_Suspend = 0; s_MakingTemplate = 0; s_PendingScene = null; s_SceneName = null; s_SceneIndex = -1;
+            s_Suspend = 0; s_MakingTemplate = 0; s_PendingScene = null; s_SceneName = null;
             s_InFrame = false; s_Loading = false; s_QuitSent = false;
             Serializer.Clear();
             s_TimeD = 0; Time.s_Time = 0f; Time.s_UnscaledTime = 0f; Time.s_FrameCount = 0; Time.s_TimeScale = 1f;
@@ -62,7 +60,6 @@ namespace UnityEngine
             Application.quitRequested = false;
             Application.openedURLs.Clear();
             log.Clear();
-            exceptionCount = 0;
         }
 
         public static void RegisterScene(int buildIndex, string name, Action builder)
@@ -105,7 +102,6 @@ namespace UnityEngine
             if (Application.quitRequested && !s_QuitSent)
             {
                 s_QuitSent = true;
-                foreach (MonoBehaviour mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_Awoken) CallMagic(mb, "OnApplicationQuit");
                 PlayerPrefs.Save();
             }
             s_Behaviours.RemoveAll(mb => mb.m_Destroyed);
@@ -124,35 +120,25 @@ namespace UnityEngine
             var key = (type, name);
             MethodInfo m;
             if (s_Methods.TryGetValue(key, out m)) return m;
-            for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+            for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.IsGenericMethodDefinition && (m == null || mi.GetParameters().Length == 0)) m = mi;
             s_Methods[key] = m;
             return m;
         }
 
-        internal static object CallMagic(Object target, string name, object arg = null)
+        internal static void CallMagic(MonoBehaviour target, string name, object arg = null)
         {
             MethodInfo m = FindMethod(target.GetType(), name);
-            if (m == null) return null;
+            if (m == null) return;
             ParameterInfo[] ps = m.GetParameters();
-            if (ps.Length == 1 && arg == null && ps[0].ParameterType.IsValueType) return null;
+            if (ps.Length == 1 && arg == null && ps[0].ParameterType.IsValueType) return;
             try
             {
-                object r = m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, ps.Length == 0 ? null : new[] { arg }, null);
-                if (r is IEnumerator e && target is MonoBehaviour mb) StartCoroutine(mb, e, null);
-                return r;
+                if (m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, ps.Length == 0 ? null : new[] { arg }, null) is IEnumerator routine) StartCoroutine(target, routine, null);
             }
-            catch (Exception e) { ReportException(e); return null; }
+            catch (Exception e) { Debug.LogException(e); }
         }
-
-        internal static void ReportException(Exception e)
-        {
-            if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-            exceptionCount++;
-            Debug.LogException(e);
-        }
-
 
         #endregion
 
@@ -170,10 +156,11 @@ namespace UnityEngine
         {
             GameObject go = c.gameObject;
             if (!go.m_Live) return;
-            if (c is MonoBehaviour mb) s_Behaviours.Add(mb);
+            MonoBehaviour mb = c as MonoBehaviour;
+            if (mb != null) s_Behaviours.Add(mb);
             if (s_Suspend > 0) return;
-            Serializer.FillDefaults(c, null);
-            if (c is MonoBehaviour m && go.activeInHierarchy) { Awaken(m); Enable(m); }
+            Serializer.FillDefaults(c);
+            if (mb != null && go.activeInHierarchy) { Awaken(mb); Enable(mb); }
         }
 
         internal static void BeginSuspend() { s_Suspend++; }
@@ -334,7 +321,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb && c.gameObject.m_Live)
             {
                 StopCoroutines(mb, co => true);
-                CancelInvoke(mb, null);
+                CancelInvoke(mb);
                 Disable(mb);
                 if (mb.m_Awoken) CallMagic(mb, "OnDestroy");
             }
@@ -353,7 +340,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { m_Owner = mb, m_Root = routine, m_MethodName = methodName };
+            Coroutine co = new Coroutine { m_Owner = mb, m_MethodName = methodName };
             co.m_Stack.Push(routine);
             s_Coroutines.Add(co);
             Advance(co);
@@ -367,7 +354,7 @@ namespace UnityEngine
                 IEnumerator top = co.m_Stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception e) { ReportException(e); Finish(co); return; }
+                catch (Exception e) { Debug.LogException(e); Finish(co); return; }
                 if (co.m_Done) return;
                 if (!more)
                 {
@@ -413,15 +400,7 @@ namespace UnityEngine
             s_Invokes.Add(new Invocation { target = mb, method = method, due = Time.s_Time + time, rate = rate });
         }
 
-        internal static void CancelInvoke(MonoBehaviour mb, string method)
-        {
-            s_Invokes.RemoveAll(i => i.target == (object)mb && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return s_Invokes.Exists(i => i.target == (object)mb && (method == null || i.method == method));
-        }
+        internal static void CancelInvoke(MonoBehaviour mb) { s_Invokes.RemoveAll(i => i.target == (object)mb); }
 
         static void RunInvokes()
         {
@@ -455,13 +434,12 @@ namespace UnityEngine
             s_Objects.RemoveAll(go => go.m_Destroyed);
             s_Behaviours.RemoveAll(mb => mb.m_Destroyed);
             s_SceneName = s.name;
-            s_SceneIndex = s.index;
             s_Loading = true;
             try
             {
                 BeginSuspend();
                 try { s.builder(); }
-                catch (Exception e) { ReportException(e); }
+                catch (Exception e) { Debug.LogException(e); }
                 finally { EndSuspend(true); }
             }
             finally { s_Loading = false; }

@@ -13,15 +13,13 @@ namespace UnityEngine
         public static float time { get { return s_Time; } }
         public static float deltaTime { get { return Engine.deltaTime * s_TimeScale; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float unscaledTime { get { return s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return Engine.deltaTime; } }
         public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-        public static int frameCount { get { return s_FrameCount; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
     }
 
-    public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Portuguese = 28, Russian = 30, Spanish = 34, Chinese = 6, Unknown = 42 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum SystemLanguage { English = 10 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -115,16 +113,14 @@ namespace UnityEngine
         {
             s_Store = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(FilePath)) ?? new Store() : new Store();
         }
-        static void Remove(string key) { s_Store.ints.Remove(key); s_Store.strings.Remove(key); }
 
         public static bool HasKey(string key) { return s_Store.ints.ContainsKey(key) || s_Store.strings.ContainsKey(key); }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { int v; return s_Store.ints.TryGetValue(key, out v) ? v : defaultValue; }
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { string v; return s_Store.strings.TryGetValue(key, out v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { Remove(key); s_Store.ints[key] = value; }
-        public static void SetString(string key, string value) { Remove(key); s_Store.strings[key] = value; }
-        public static void DeleteKey(string key) { Remove(key); }
+        public static string GetString(string key) { string v; return s_Store.strings.TryGetValue(key, out v) ? v : ""; }
+        public static void SetInt(string key, int value) { DeleteKey(key); s_Store.ints[key] = value; }
+        public static void SetString(string key, string value) { DeleteKey(key); s_Store.strings[key] = value; }
+        public static void DeleteKey(string key) { s_Store.ints.Remove(key); s_Store.strings.Remove(key); }
         public static void DeleteAll() { s_Store = new Store(); }
         public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(s_Store, Formatting.Indented)); }
     }
@@ -146,15 +142,14 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
+        internal Scene(string name) { this.name = name; }
         public string name { get; }
-        public int buildIndex { get; }
     }
 
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName, -1); }
         public static void LoadScene(int sceneBuildIndex) { Engine.RequestScene(null, sceneBuildIndex); }
-        public static Scene GetActiveScene() { return new Scene(Engine.s_SceneName, Engine.s_SceneIndex); }
+        public static Scene GetActiveScene() { return new Scene(Engine.s_SceneName); }
     }
 }

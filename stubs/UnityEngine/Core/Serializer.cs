@@ -83,7 +83,7 @@ namespace UnityEngine
 
         #region Defaults and placeholders
 
-        internal static void FillDefaults(object obj, object ctx) { Fill(obj, ctx, 0); }
+        internal static void FillDefaults(object obj) { Fill(obj, null, 0); }
         internal static void FillScene(Component c) { Fill(c, s_ScenePlaceholders, 0); }
 
         static void Fill(object obj, object ctx, int depth)
@@ -114,9 +114,15 @@ namespace UnityEngine
         }
 
         // A field named "...Prefab..." holds an asset: it gets a blank prefab, not an object of the scene.
+        // An abstract UI graphic type gets an Image.
         static Object Placeholder(Type t, object ctx, string field)
         {
             if (s_Depth > 6) return null;
+            if (t.IsAbstract && typeof(Component).IsAssignableFrom(t))
+            {
+                if (!t.IsAssignableFrom(typeof(UI.Image))) return null;
+                t = typeof(UI.Image);
+            }
             if (field.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) && !typeof(Transform).IsAssignableFrom(t))
                 ctx = null;
             s_Depth++;
@@ -127,21 +133,20 @@ namespace UnityEngine
                 if (t == typeof(GameObject) || typeof(Transform).IsAssignableFrom(t))
                 {
                     GameObject go;
-                    if (tpl != null) { go = MakeTemplate("(placeholder) " + t.Name, null); go.transform.SetParent(tpl.root.transform, false); }
-                    else if (scene != null) go = new GameObject("(placeholder) " + t.Name);
+                    if (tpl != null) { go = MakeTemplate(PlaceholderName(t), null); go.transform.SetParent(tpl.root.transform, false); }
+                    else if (scene != null) go = new GameObject(PlaceholderName(t));
                     else go = (GameObject)BlankTemplate(typeof(GameObject));
                     return t == typeof(GameObject) ? (Object)go : go.transform;
                 }
                 if (typeof(Component).IsAssignableFrom(t))
                 {
-                    if (t.IsAbstract) return scene != null ? Engine.FindAll(t, true).FirstOrDefault() : null;
                     if (tpl != null)
                     {
                         Component c;
                         if (tpl.perType.TryGetValue(t, out c)) return c;
-                        c = tpl.root.GetComponentInChildren(t, true);
+                        c = tpl.root.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType);
                         if (c != null) return tpl.perType[t] = c;
-                        GameObject go = MakeTemplate("(placeholder) " + t.Name, null);
+                        GameObject go = MakeTemplate(PlaceholderName(t), null);
                         go.transform.SetParent(tpl.root.transform, false);
                         Engine.s_MakingTemplate++;
                         try { c = go.AddComponent(t); } finally { Engine.s_MakingTemplate--; }
@@ -153,50 +158,43 @@ namespace UnityEngine
                     {
                         Component c;
                         // The engine's own components (texts, images, buttons...) hold a view's state: one per field.
-                        if (t.Assembly == typeof(Object).Assembly && t != typeof(Camera))
-                            return new GameObject("(placeholder) " + t.Name).AddComponent(t);
+                        if (IsEngine(t) && t != typeof(Camera))
+                            return new GameObject(PlaceholderName(t)).AddComponent(t);
                         if (scene.TryGetValue(t, out c) && c) return c;
                         c = Engine.FindAll(t, true).FirstOrDefault() as Component;
-                        if (c == null) c = new GameObject("(placeholder) " + t.Name).AddComponent(t);
+                        if (c == null) c = new GameObject(PlaceholderName(t)).AddComponent(t);
                         return scene[t] = c;
                     }
                     return BlankTemplate(t);
                 }
-                if (typeof(ScriptableObject).IsAssignableFrom(t)) return t.IsAbstract ? null : BlankTemplate(t);
-                return BlankAsset(t);
+                if (typeof(ScriptableObject).IsAssignableFrom(t)) return BlankTemplate(t);
+                return NewBlank(t, PlaceholderName(t));
             }
             finally { s_Depth--; }
         }
+
+        static string PlaceholderName(Type t) { return "(placeholder) " + t.Name; }
 
         // One blank prefab per component type, one blank instance per ScriptableObject type (shared, as assets are).
         static Object BlankTemplate(Type t)
         {
             Object o;
-            if (s_Blanks.TryGetValue(t, out o)) return o;
-            if (typeof(ScriptableObject).IsAssignableFrom(t))
-            {
-                ScriptableObject so = (ScriptableObject)New(t);
-                so.name = t.Name;
-                s_Blanks[t] = so;
-                Fill(so, "asset", 0);
-                return so;
-            }
-            GameObject go = MakeTemplate("(placeholder) " + t.Name, t == typeof(GameObject) ? null : t);
-            return s_Blanks[t] = t == typeof(GameObject) ? (Object)go : go.GetComponent(t);
+            if (!s_Blanks.TryGetValue(t, out o)) s_Blanks[t] = o = NewBlank(t, PlaceholderName(t));
+            return o;
         }
 
-        static Object BlankAsset(Type t)
+        // A prefab template for a GameObject or component type, else a new asset with the serializer's defaults.
+        static Object NewBlank(Type t, string name)
         {
-            if (t.IsAbstract) return null;
-            Object o = null;
-            try { o = (Object)Activator.CreateInstance(t, true); }
-            catch (Exception)
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                foreach (ConstructorInfo ci in t.GetConstructors())
-                    try { o = (Object)ci.Invoke(ci.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray()); break; }
-                    catch (Exception) { }
+                GameObject go = MakeTemplate(name, t == typeof(GameObject) ? null : t);
+                return t == typeof(GameObject) ? (Object)go : go.GetComponent(t);
             }
-            if (o != null) o.name = "(placeholder) " + t.Name;
+            if (t.IsAbstract) return null;
+            Object o = (Object)New(t);
+            o.name = name;
+            Fill(o, "asset", 0);
             return o;
         }
 
@@ -222,7 +220,7 @@ namespace UnityEngine
 
         #region Instantiate
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
@@ -248,7 +246,6 @@ namespace UnityEngine
                 t.m_LocalPosition = src.transform.position;
                 t.m_LocalRotation = src.transform.rotation;
                 t.m_LocalScale = src.transform.lossyScale;
-                if (parent != null) t.SetParent(parent, worldStays);
                 if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
             }
             finally { Engine.EndSuspend(false); }
@@ -261,7 +258,6 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(src.name);
             go.m_ActiveSelf = src.m_ActiveSelf;
-            go.tag = src.tag;
             map[src] = go;
             Transform t = go.transform, st = src.transform;
             map[st] = t;
@@ -357,20 +353,7 @@ namespace UnityEngine
             if (s_Assets.TryGetValue(key, out result) && result) return result;
             string file = Path.Combine(ResourcesDir, path + ".json");
             bool prefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
-            if (!File.Exists(file))
-            {
-                if (prefab)
-                {
-                    GameObject go = MakeTemplate(Path.GetFileName(path), type == typeof(GameObject) ? null : type);
-                    result = type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
-                }
-                else if (typeof(ScriptableObject).IsAssignableFrom(type))
-                {
-                    result = (Object)New(type);
-                    Fill(result, "asset", 0);
-                }
-                else result = BlankAsset(type);
-            }
+            if (!File.Exists(file)) result = NewBlank(type, Path.GetFileName(path));
             else if (prefab)
             {
                 GameObject root = LoadPrefab(JObject.Parse(File.ReadAllText(file)));

@@ -44,7 +44,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, m_Parent)) return;

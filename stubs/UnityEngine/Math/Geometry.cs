@@ -14,9 +14,6 @@ namespace UnityEngine
 
         public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
 
-        public float x { get { return m_XMin; } }
-        public float y { get { return m_YMin; } }
-        public float width { get { return m_Width; } }
         public float height { get { return m_Height; } }
         public float xMin { get { return Math.Min(m_XMin, m_XMin + m_Width); } }
         public float xMax { get { return Math.Max(m_XMin, m_XMin + m_Width); } }
@@ -30,7 +27,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+            return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", m_XMin, m_YMin, m_Width, m_Height);
         }
     }
 
@@ -42,7 +39,6 @@ namespace UnityEngine
 
         public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-        public Vector3 center { get { return m_Center; } }
         public Vector3 size { get { return m_Extents * 2f; } }
     }
 

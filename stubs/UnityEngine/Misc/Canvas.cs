@@ -25,10 +25,8 @@ namespace UnityEngine
         public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
     }
 
-    public sealed class RectTransformUtility
+    public static class RectTransformUtility
     {
-        RectTransformUtility() { }
-
         static Ray ScreenPointToRay(Camera cam, Vector2 screenPos)
         {
             if (cam != null)

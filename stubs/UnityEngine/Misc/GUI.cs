@@ -15,16 +15,13 @@ namespace UnityEngine
 
     public sealed class GUIStyle
     {
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public GUIStyleState normal { get; } = new GUIStyleState();
         public int fontSize { get; set; }
     }
 
-    public sealed class GUILayoutOption
-    {
-        GUILayoutOption() { }
-    }
+    public sealed class GUILayoutOption { }
 
-    public class GUILayout
+    public static class GUILayout
     {
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }

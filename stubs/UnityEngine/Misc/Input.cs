@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         Tab = 9,
         Return = 13,
         Escape = 27,

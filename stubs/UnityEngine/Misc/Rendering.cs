@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum FilterMode { Point = 0, Bilinear = 1 }
 
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
+    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
 
     public sealed class Shader : Object
     {
@@ -75,8 +75,8 @@ namespace UnityEngine
     {
         internal int m_Width, m_Height;
 
-        public virtual int width { get { return m_Width; } }
-        public virtual int height { get { return m_Height; } }
+        public int width { get { return m_Width; } }
+        public int height { get { return m_Height; } }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
@@ -102,7 +102,6 @@ namespace UnityEngine
 
     public struct CharacterInfo
     {
-        public int index;
         public int advance { get; set; }
     }
 
@@ -118,7 +117,7 @@ namespace UnityEngine
 
         public bool GetCharacterInfo(char ch, out CharacterInfo info)
         {
-            info = new CharacterInfo { index = ch, advance = k_Advance };
+            info = new CharacterInfo { advance = k_Advance };
             return true;
         }
     }
@@ -210,7 +209,7 @@ namespace UnityEngine
             if (isPlaying)
                 return true;
             if (withChildren && gameObject != null)
-                foreach (ParticleSystem child in gameObject.GetComponentsInChildren<ParticleSystem>())
+                foreach (ParticleSystem child in gameObject.GetComponentsInChildren<ParticleSystem>(false))
                     if (child != this && child.isPlaying)
                         return true;
             return false;
@@ -224,9 +223,6 @@ namespace UnityEngine
 
             public MinMaxGradient(Color color) { m_Color = color; m_Gradient = null; }
             public MinMaxGradient(Gradient gradient) { m_Color = Color.white; m_Gradient = gradient; }
-
-            public Color color { get { return m_Color; } set { m_Color = value; } }
-            public Gradient gradient { get { return m_Gradient; } set { m_Gradient = value; } }
 
             public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
             public static implicit operator MinMaxGradient(Gradient gradient) { return new MinMaxGradient(gradient); }

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable, NonConsumable }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
     public interface IPurchasingModule { }
 
@@ -23,17 +23,14 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        internal ProductDefinition(string id) { this.id = id; }
         public string id { get; private set; }
-        public ProductType type { get; private set; }
     }
 
     // No store catalogue is reached, so the store reports no title and no price.
     public class ProductMetadata
     {
-        public string localizedPriceString { get { return string.Empty; } }
         public string localizedTitle { get { return string.Empty; } }
-        public string localizedDescription { get { return string.Empty; } }
         public string isoCurrencyCode { get { return string.Empty; } }
         public decimal localizedPrice { get { return 0m; } }
     }
@@ -53,7 +50,6 @@ namespace UnityEngine.Purchasing
         {
             foreach (ProductDefinition d in definitions) m_Products.Add(new Product(d));
         }
-        public Product[] all { get { return m_Products.ToArray(); } }
         public Product WithID(string id) { return m_Products.Find(p => p.definition.id == id); }
     }
 
@@ -83,7 +79,7 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            m_Products.Add(new ProductDefinition(id, type));
+            m_Products.Add(new ProductDefinition(id));
             return this;
         }
         internal List<ProductDefinition> products { get { return m_Products; } }

@@ -6,37 +6,14 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        public virtual bool IsActive() { return isActiveAndEnabled; }
+        public bool IsActive() { return isActiveAndEnabled; }
     }
 
-    public class EventSystem : UIBehaviour
+    public class EventSystem : UIBehaviour { }
+
+    public class BaseEventData
     {
-        public static EventSystem current { get; set; }
-
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-
-        void OnEnable()
-        {
-            if (current == null)
-                current = this;
-        }
-
-        void OnDisable()
-        {
-            if (current == this)
-                current = null;
-        }
-    }
-
-    public abstract class AbstractEventData { }
-
-    public class BaseEventData : AbstractEventData
-    {
-        readonly EventSystem m_EventSystem;
-
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
@@ -92,7 +69,7 @@ namespace UnityEngine.EventSystems
                 }
                 catch (Exception e)
                 {
-                    Engine.ReportException(e);
+                    Debug.LogException(e);
                 }
             }
             return handlers.Count > 0;

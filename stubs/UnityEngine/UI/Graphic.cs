@@ -7,7 +7,7 @@ namespace UnityEngine.UI
     {
         static Material s_DefaultGraphicMaterial;
 
-        [SerializeField] protected Material m_Material;
+        [SerializeField] Material m_Material;
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] bool m_RaycastTarget = true;
 
@@ -21,11 +21,11 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+        public Color color { get { return m_Color; } set { m_Color = value; } }
         public bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
-        public virtual Material material
+        public Material material
         {
             get { return m_Material != null ? m_Material : defaultGraphicMaterial; }
             set { m_Material = value; }
@@ -41,11 +41,11 @@ namespace UnityEngine.UI
 
         [SerializeField] Font m_Font = s_DefaultFont ?? (s_DefaultFont = new Font { name = "Arial" });
         [SerializeField] int m_FontSize = 14;
-        [SerializeField] protected string m_Text = "";
+        [SerializeField] string m_Text = "";
 
         public Font font { get { return m_Font; } set { m_Font = value; } }
         public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
-        public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
 
     public class Image : MaskableGraphic

@@ -1,6 +1,4 @@
-// Stand-in for uGUI controls (UnityEngine.UI.Selectable, Button, Toggle, InputField, ScrollRect): they hold their state; Button.onClick can be invoked.
-using System;
-using UnityEngine.Events;
+// Stand-in for uGUI controls (UnityEngine.UI.Selectable, Button, Toggle, InputField, ScrollRect): they hold their state; no input device selects or focuses them.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -11,22 +9,10 @@ namespace UnityEngine.UI
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
-        public virtual void Select()
-        {
-            if (EventSystem.current != null)
-                EventSystem.current.SetSelectedGameObject(gameObject);
-        }
+        public void Select() { }
     }
 
-    public class Button : Selectable
-    {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent { }
-
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-    }
+    public class Button : Selectable { }
 
     public class Toggle : Selectable
     {
@@ -37,12 +23,11 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [SerializeField] protected string m_Text = "";
+        [SerializeField] string m_Text = "";
 
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public bool isFocused { get; private set; }
 
-        public void ActivateInputField() { isFocused = true; }
+        public void ActivateInputField() { }
     }
 
     public class ScrollRect : UIBehaviour
