@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Data;
 using Game;
@@ -17,22 +18,17 @@ namespace Host
     /// </summary>
     public static class Scenes
     {
-        public const string DatabaseName = "Database";
-
-        public static void Register()
-        {
-            Engine.RegisterScene(0, "Menu", BuildMenu);
-            Engine.RegisterScene(1, "Game", BuildGame);
-            Engine.RegisterScene(2, "Starter", BuildStarter);
-            Engine.RegisterScene(3, "Loader", BuildLoader);
-        }
+        const string DatabaseName = "Database";
 
         /// <summary>
         /// Starts the program as Unity does: scene 0, with its own data folder and random seed.
         /// </summary>
         public static void Boot(string persistentDataPath, int seed = 0)
         {
-            Register();
+            Engine.RegisterScene(0, "Menu", BuildMenu);
+            Engine.RegisterScene(1, "Game", BuildGame);
+            Engine.RegisterScene(2, "Starter", BuildStarter);
+            Engine.RegisterScene(3, "Loader", BuildLoader);
             Engine.Reset(persistentDataPath, seed);
             SceneManager.LoadScene(0);
         }
@@ -71,17 +67,12 @@ namespace Host
             return views;
         }
 
-        static void Analytics()
-        {
-            AnalyticsHelper analytics = Root<AnalyticsHelper>();
-            Engine.SetField(analytics, "m_GoogleAnalytics", analytics.gameObject.AddComponent<GoogleAnalyticsV4>());
-        }
-
         static void BuildMenu()
         {
             Root<DataManager>();
             Root<PlayerManager>();
-            Analytics();
+            AnalyticsHelper analytics = Root<AnalyticsHelper>();
+            Engine.SetField(analytics, "m_GoogleAnalytics", analytics.gameObject.AddComponent<GoogleAnalyticsV4>());
             Root<AudioController>();
             Root<UnbiasedTime>();
             Root<Purchaser>();
@@ -90,13 +81,9 @@ namespace Host
             Engine.SetField(menu, "m_StatusBarToolTip", Views<ToolTipBoxDescription>(9));
             foreach (FieldInfo field in typeof(MenuManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
                 if (field.Name.EndsWith("ToAnim"))
-                    field.SetValue(menu, new GameObject(field.Name).AddComponent<CanvasGroup>().gameObject);
-            Root<StatusViewManager>();
-            Root<GameModeView>();
-            Engine.SetField(Sized(Root<ModeSelectionView>(), 3), "m_CacheTips", new System.Collections.Generic.List<string> { "TIP_1" });
-            Engine.SetField(Sized(Root<ActsViewManager>(), 10), "m_StoryActs", new System.Collections.Generic.List<ActView>(Views<ActView>(5)));
-            Sized(Root<ActMissionsView>(), 10);
-            Root<OnlineArenaView>();
+                    field.SetValue(menu, Root<CanvasGroup>(field.Name).gameObject);
+            Engine.SetField(Sized(Root<ModeSelectionView>(), 3), "m_CacheTips", new List<string> { "TIP_1" });
+            Engine.SetField(Sized(Root<ActsViewManager>(), 10), "m_StoryActs", new List<ActView>(Views<ActView>(5)));
             MissionViewManager preview = Sized(Root<MissionViewManager>(), 4);
             foreach (FieldCardReducedView card in Engine.GetField<FieldCardReducedView[]>(preview, "m_PlayerFieldCards"))
             {
@@ -121,45 +108,33 @@ namespace Host
             Sized(Root<GameEventViewManager>(), 2);
             Sized(Root<SpriteAnimation>(), 2);
             Root<FortuneWheelManager>();
-            NetworkManager network = Root<NetworkManager>();
-            network.gameObject.AddComponent<PhotonView>();
-            Engine.SetField(network, "m_CacheTips", new System.Collections.Generic.List<string> { "TIP_1" });
+            Engine.SetField(Root<NetworkManager>(), "m_CacheTips", new List<string> { "TIP_1" });
             Root<SplashView>();
             Sized(Root<PortraitViewManager>(), 48);
             Sized(Root<MenuSettingsView>(), 2);
             Sized(Root<OnboardingView>(), 4);
             Sized(Root<CollectionTutorial>(), 4).gameObject.SetActive(false);
-            Root<CratesTutorial>().gameObject.SetActive(false);
-            BattleResultAndRewardView result = Sized(Root<BattleResultAndRewardView>(), 4);
-            Engine.SetField(result, "m_Fader", Root<UnityEngine.UI.Image>("Fader").gameObject.AddComponent<ImageFadeInOut>());
-            Engine.SetField(Root<RewardSummaryView>(), "m_Rewards", new System.Collections.Generic.List<SimplifiedRewardView>(Views<SimplifiedRewardView>(8)));
+            Engine.SetField(Sized(Root<BattleResultAndRewardView>(), 4), "m_Fader", Root<UnityEngine.UI.Image>("Fader").gameObject.AddComponent<ImageFadeInOut>());
+            Engine.SetField(Root<RewardSummaryView>(), "m_Rewards", new List<SimplifiedRewardView>(Views<SimplifiedRewardView>(8)));
         }
 
         static void BuildGame()
         {
             // The battle camera looks down on the field (GameArea's plane) from where its intro tween ends.
-            Camera camera = Root<Camera>("Main Camera");
-            camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            Root<Camera>("Main Camera").transform.rotation = Quaternion.Euler(90f, 0f, 0f);
             Vector3 cameraEnd = new Vector3(0f, 8.66f, 0f);
             GameManager gameManager = Root<GameManager>();
             Engine.SetField(gameManager, "m_DatabaseName", DatabaseName);
-            Engine.SetField(gameManager, "m_GameCamera", camera);
-            Engine.SetField(gameManager, "m_BackgroundCamera", Root<Camera>("Background Camera"));
             Engine.SetField(gameManager, "m_CameraStart", cameraEnd + Vector3.up * 4f);
             Engine.SetField(gameManager, "m_CameraEnd", cameraEnd);
-            Engine.SetField(gameManager, "m_CameraTime", 2f);
-            Engine.SetField(gameManager, "m_Ac", new AnimationCurve());
             Engine.SetField(gameManager, "m_PlayerStars", Stars(PlayerType.Human));
             Engine.SetField(gameManager, "m_EnemyStars", Stars(PlayerType.Cpu));
             Engine.SetField(gameManager, "m_BRHumanStars", Sized(Root<StarFxController>("Human Result Stars"), 3));
             Engine.SetField(gameManager, "m_BRCpuStars", Sized(Root<StarFxController>("Cpu Result Stars"), 3));
             Root<BattleManager>();
             GameArea area = Root<GameArea>();
-            area.gameObject.AddComponent<PhotonView>();
             Engine.SetField(area, "m_PlayerTauntMessage", Root<TauntMessageView>("Player Taunt"));
             Engine.SetField(area, "m_CpuTauntMessage", Root<TauntMessageView>("Cpu Taunt"));
-            Engine.SetField(area, "m_GameCamera", camera);
-            Engine.SetField(area, "m_UiCamera", Root<Camera>("UI Camera"));
             Engine.SetField(area, "m_ReferenceResolution", new Vector2(Screen.width, Screen.height));
             Engine.SetField(area, "m_Lanes", 3);
             Engine.SetField(area, "m_FieldAmount", 0.8f);
@@ -168,7 +143,6 @@ namespace Host
             Engine.SetField(area, "m_EmptyDeployThreshold", 0.2f);
             Engine.SetField(area, "m_NoDeployThreshold", 0.05f);
             Root<CpuController>();
-            Sized(Root<SpriteAnimation>(), 2);
             Root<GameCamera>();
             Engine.SetField(Root<CardViewManager>(), "m_TimeLeftThreshold", 0.1f);
             Root<InGameNetworkManager>();
@@ -189,17 +163,12 @@ namespace Host
 
         static void BuildStarter()
         {
-            Analytics();
-            Loader loader = Root<Loader>();
-            Engine.SetField(loader, "m_StarterScreen", true);
-            Root<Starter>();
+            Engine.SetField(Root<Loader>(), "m_StarterScreen", true);
         }
 
         static void BuildLoader()
         {
-            Analytics();
-            Loader loader = Root<Loader>();
-            Engine.SetField(loader, "m_Database", Resources.Load<Database>(DatabaseName));
+            Engine.SetField(Root<Loader>(), "m_Database", Resources.Load<Database>(DatabaseName));
         }
     }
 }

@@ -2,7 +2,6 @@ using System.Linq;
 using Data;
 using Interface;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -12,44 +11,11 @@ namespace Game.Tests
     {
         static readonly MenuType[] s_NotWon = { MenuType.BattleResultDefeat, MenuType.BattleResultDraw, MenuType.BattleResultSurrender };
 
-        /// <summary>Loads scene 0 as a battle's end does and lets the header, symbol, progress and reward row animate.</summary>
-        internal static BattleResultAndRewardView ShowResult(MenuType result, GameMode mode, GameType type = GameType.FakeOnLine)
-        {
-            PlayerManager.Instance.gameMode = mode;
-            PlayerManager.Instance.playingGameType = type;
-            DataManager.Instance.SetReturningMenu(result);
-            SceneManager.LoadScene(0);
-            Engine.RunSeconds(5);
-            Assert.Equal(result, MenuManager.instance.currentMenu);
-            return Find<BattleResultAndRewardView>();
-        }
-
-        /// <summary>Taps through every screen until the view hands back to a menu; returns that menu.</summary>
-        internal static MenuType TapThrough(BattleResultAndRewardView view)
-        {
-            MenuType result = MenuManager.instance.currentMenu;
-            view.OkButtonPressed();
-            for (int i = 0; i < 20 && MenuManager.instance.currentMenu == result; i++)
-            {
-                Engine.RunSeconds(3);
-                view.ProcessTap();
-            }
-            Engine.RunFrames(1);
-            return MenuManager.instance.currentMenu;
-        }
-
-        /// <summary>Units held over all cards; unlocking a card takes one of the units it is given.</summary>
-        internal static int CardUnits()
-        {
-            return PlayerManager.Instance.fieldCards.collection.Sum(card => card.unitsForLvlUp + (card.unlocked ? 1 : 0));
-        }
-
         [Fact]
         public void AStoryWinOpensTheCapsuleGrantsTheMissionRewardAndMovesTheFrontierWhileOtherResultsOnlyCount()
         {
             Boot();
-            PlayerManager player = PlayerManager.Instance;
-            CrateDefinition capsule = DataManager.Instance.gameDatabase.trainingCrates[0];
+            CrateDefinition capsule = database.trainingCrates[0];
             int coins = player.playerCoins, gems = player.playerGems, units = CardUnits();
             player.SetActiveActMission(0, 0);
 
@@ -79,14 +45,14 @@ namespace Game.Tests
             Assert.True(player.PortraitUnlocked(0, 1));
             coins = player.playerCoins;
             Boot();
-            Assert.Equal((coins, 2, 1), (PlayerManager.Instance.playerCoins, PlayerManager.Instance.maxUnlockedMission, PlayerManager.Instance.totalLostBattles));
+            Assert.Equal((coins, 2, 1), (player.playerCoins, player.maxUnlockedMission, player.totalLostBattles));
         }
 
         [Fact]
         public void TheLossThatReachesTheThresholdReopensTheWelcomeOfferInTheShopOnce()
         {
             Boot();
-            int losses = DataManager.Instance.gameDatabase.lostBattlesToActivate;
+            int losses = database.lostBattlesToActivate;
             for (int i = 1; i <= losses + 1; i++)
                 Assert.Equal(i == losses ? MenuType.Shop : MenuType.EventSelection, TapThrough(ShowResult(MenuType.BattleResultDefeat, GameMode.OfflineCampaign)));
             Assert.Equal(1, PlayerPrefs.GetInt("reactiveWelcomeOffer"));
@@ -96,7 +62,6 @@ namespace Game.Tests
         public void AnArenaWinQueuesACrateOrPaysCreditsAndEveryResultMovesTheTrophies()
         {
             Boot();
-            PlayerManager player = PlayerManager.Instance;
 
             BattleResultAndRewardView view = ShowResult(MenuType.BattleResultWin, GameMode.OnlineCampaign);
             Assert.InRange(player.campaignPoints, 10, 30);
@@ -138,7 +103,6 @@ namespace Game.Tests
         public void AFriendBattleStopsAfterTheHeaderWithNoReward()
         {
             Boot();
-            PlayerManager player = PlayerManager.Instance;
             player.friendBattle = true;
             int coins = player.playerCoins, gems = player.playerGems, units = CardUnits();
             foreach (MenuType result in s_NotWon.Prepend(MenuType.BattleResultWin))

@@ -14,7 +14,6 @@ namespace Game.Tests
         /// <summary>Starts a battle as the menu's buttons do and runs its intro.</summary>
         static void StartBattle(GameMode mode)
         {
-            PlayerManager player = PlayerManager.Instance;
             player.inTutorial = false;
             player.SetActiveActMission(0, 0);
             player.playingGameType = GameType.FakeOnLine;
@@ -51,7 +50,6 @@ namespace Game.Tests
         public void APlayerWhoKeepsDeployingWinsByStarsAndTheMenuAppliesTheWin()
         {
             Boot();
-            PlayerManager player = PlayerManager.Instance;
             StartBattle(GameMode.OfflineCampaign);
 
             int deploys = 0, cpuUnits = 0, playerStars = 0, cpuStars = 0;
@@ -107,7 +105,7 @@ namespace Game.Tests
             Boot();
             StartBattle(GameMode.OfflineCampaign);
             string taunt = Engine.GetField<Text>(Engine.GetField<TauntMessageView>(GameArea.instance, "m_CpuTauntMessage"), "m_TauntMessage").text;
-            Assert.Equal(Language.Get("ENEMY_TAUNT_" + PlayerManager.Instance.activeActMission.tauntMessageId), taunt);
+            Assert.Equal(Language.Get("ENEMY_TAUNT_" + player.activeActMission.tauntMessageId), taunt);
 
             GameManager.instance.GoToMainMenu();
             Engine.RunSeconds(3);

@@ -12,13 +12,11 @@ namespace Game.Tests
         public void FirstBootMakesANewPlayerFromTheDatabase()
         {
             Boot();
-            PlayerManager player = PlayerManager.Instance;
-            Database database = DataManager.Instance.gameDatabase;
             Assert.Equal(database.playerInitialCoins, player.playerCoins);
             Assert.Equal(database.playerInitialGems, player.playerGems);
             Assert.Equal(4, player.GetSelectedCards().Count);
             Assert.NotNull(player.GetFrigateFromActiveDeck());
-            Assert.Same(MenuManager.instance, Find<MenuManager>());
+            Assert.Equal(MenuType.Splash, MenuManager.instance.currentMenu);
             Assert.True(File.Exists(Path.Combine(m_DataPath, "dealsInfo.tsa")));
         }
 
@@ -26,10 +24,10 @@ namespace Game.Tests
         public void ASecondBootLoadsWhatTheFirstSaved()
         {
             Boot();
-            int coins = PlayerManager.Instance.playerCoins;
-            PlayerManager.Instance.UpdatePlayerCoins(50);
+            int coins = player.playerCoins;
+            player.UpdatePlayerCoins(50);
             Boot();
-            Assert.Equal(coins + 50, PlayerManager.Instance.playerCoins);
+            Assert.Equal(coins + 50, player.playerCoins);
         }
     }
 }

@@ -27,7 +27,6 @@ namespace Game.Tests
             Engine.RunFrames(1);
 
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
-            PlayerManager player = PlayerManager.Instance;
             Assert.Equal((0, 0), (player.activeActMission.actId, player.activeActMission.missionId));
             Assert.Equal(GameMode.OfflineCampaign, player.gameMode);
             Assert.True(player.playingCampaign);
@@ -36,13 +35,13 @@ namespace Game.Tests
 
         static void Complete(int act, int mission)
         {
-            PlayerManager.Instance.SetActiveActMission(act, mission);
-            PlayerManager.Instance.CompleteStoryMission();
+            player.SetActiveActMission(act, mission);
+            player.CompleteStoryMission();
         }
 
         static (int, int) Frontier()
         {
-            return (PlayerManager.Instance.maxUnlockedAct, PlayerManager.Instance.maxUnlockedMission);
+            return (player.maxUnlockedAct, player.maxUnlockedMission);
         }
 
         [Fact]
@@ -54,27 +53,27 @@ namespace Game.Tests
             Complete(0, 0);
             Complete(0, 5);
             Assert.Equal((0, 1), Frontier());
-            Assert.False(PlayerManager.Instance.MissionCompleted(0, 5));
+            Assert.False(player.MissionCompleted(0, 5));
 
             for (int mission = 1; mission < 10; mission++)
                 Complete(0, mission);
             Assert.Equal((1, 0), Frontier());
-            Assert.False(PlayerManager.Instance.PortraitUnlocked(0, 1));
-            Assert.False(PlayerManager.Instance.FrigateUnlocked(3));
+            Assert.False(player.PortraitUnlocked(0, 1));
+            Assert.False(player.FrigateUnlocked(3));
 
             // The next launch reads "StoryMode" and grants the avatar and frigate of every completed mission.
             Boot();
             Assert.Equal((1, 0), Frontier());
-            Assert.False(PlayerManager.Instance.inTutorial);
-            Assert.True(PlayerManager.Instance.PortraitUnlocked(0, 1));
-            Assert.True(PlayerManager.Instance.FrigateUnlocked(3));
-            Assert.True(PlayerManager.Instance.FrigateUnlocked(2));
+            Assert.False(player.inTutorial);
+            Assert.True(player.PortraitUnlocked(0, 1));
+            Assert.True(player.FrigateUnlocked(3));
+            Assert.True(player.FrigateUnlocked(2));
 
             // The last mission of the last act is marked but the frontier stays on it.
             for (int mission = 0; mission < 10; mission++)
                 Complete(1, mission);
             Assert.Equal((1, 9), Frontier());
-            Assert.True(PlayerManager.Instance.MissionCompleted(1, 9));
+            Assert.True(player.MissionCompleted(1, 9));
         }
     }
 }

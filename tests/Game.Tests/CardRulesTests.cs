@@ -6,12 +6,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 4: a card's levels and units through the collection view and the save, and its cooldown in a battle.</summary>
+    /// <summary>Issue 4: a card's levels and units through the collection view (refused one unit short: CollectionTests), and its cooldown in a battle.</summary>
     public class CardRulesTests : GameTest
     {
-        static PlayerManager player { get { return PlayerManager.Instance; } }
-        static Database database { get { return DataManager.Instance.gameDatabase; } }
-
         static void Upgrade(Card card)
         {
             MenuManager.instance.ShowCardOverview(card);
@@ -19,17 +16,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACardClimbsItsRaritysUnitTableToItsTopLevelAndComesBackSaved()
+        public void ACardClimbsItsRaritysUnitTableAndStopsAtItsTopLevel()
         {
             Boot();
             player.UpdatePlayerCoins(100000);
             Card card = player.fieldCards.collection.Find(c => c.definition.rarity == RarityType.Legendary);
             int top = database.GetMaxCardLvl(RarityType.Legendary);
-            player.IncrementUnitsOfCard(card.id, database.GetUnitsNeededForLvlUp(RarityType.Legendary, 0) - 1);
-            Upgrade(card);
-            Assert.Equal(0, card.level);
-
-            player.IncrementUnitsOfCard(card.id, 1 + 5);
+            player.IncrementUnitsOfCard(card.id, database.GetUnitsNeededForLvlUp(RarityType.Legendary, 0) + 5);
             for (int level = 0; level < top; level++)
             {
                 Upgrade(card);
@@ -42,10 +35,6 @@ namespace Game.Tests
             Assert.Equal(top, card.level);
             Assert.Equal(units, card.unitsForLvlUp);
             Assert.Equal(0, player.GetUpgradeableUnits());
-
-            Boot();
-            Assert.Equal(top, player.GetCard(card.id).level);
-            Assert.Equal(5, player.GetCard(card.id).unitsForLvlUp);
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System.Linq;
 using Data;
 using Interface;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -11,13 +10,6 @@ namespace Game.Tests
     /// <summary>J12 card upgrade, J13 frigates and the level-up view, J14 deck editing, from the collection tab of scene 0.</summary>
     public class CollectionTests : GameTest
     {
-        static PlayerManager player { get { return PlayerManager.Instance; } }
-        static Database database { get { return DataManager.Instance.gameDatabase; } }
-
-        static bool Logged(string line) { return Engine.log.Any(l => l.Contains(line)); }
-
-        static void Click(Component view) { ((IPointerClickHandler)view).OnPointerClick(new PointerEventData(null)); }
-
         /// <summary>The tab's shown tiles of one list: cards ("m_CardCollection", "m_LockedCards") or frigates ("m_FrigateCollection", "m_BlockedFrigates").</summary>
         static T[] Shown<T>(Component list, string field) where T : Component
         {
@@ -40,7 +32,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UpgradingACardSpendsUnitsAndCreditsGivesXpAndShowsTheLevelUp()
+        public void UpgradingACardSpendsUnitsAndCreditsGivesXpShowsTheLevelUpAndIsSaved()
         {
             Boot();
             OpenCollection();
@@ -68,19 +60,21 @@ namespace Game.Tests
 
             Boot();
             Assert.Equal(level + 1, player.GetCard(card.id).level);
+            Assert.Equal(3, player.GetCard(card.id).unitsForLvlUp);
             Assert.Equal(1, player.playerLvl);
         }
 
         [Fact]
-        public void AnUpgradeIsRefusedWithoutUnitsOrCredits()
+        public void AnUpgradeIsRefusedOneUnitShortOrOneCreditShort()
         {
             Boot();
             Card card = player.GetSelectedCards()[0];
+            player.IncrementUnitsOfCard(card.id, card.GetUnitsForLvlUp() - 1);
             MenuManager.instance.ShowCardOverview(card);
             Find<DetailedFieldCardOverview>().UpgradeBtnClicked();
             Assert.True(Logged("UpgradeBtnClicked NotEnoughUnitsOfCard_"));
 
-            player.IncrementUnitsOfCard(card.id, card.GetUnitsForLvlUp());
+            player.IncrementUnitsOfCard(card.id, 1);
             int cost = database.GetCreditsCostForLvlUp(card.definition.rarity, card.level);
             player.UpdatePlayerCoins(cost - 1 - player.playerCoins);
             MenuManager.instance.ShowCardOverview(card);

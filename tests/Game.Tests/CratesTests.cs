@@ -1,8 +1,6 @@
-using System.Linq;
 using Data;
 using Interface;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -10,18 +8,10 @@ namespace Game.Tests
     /// <summary>J15 crates: slot crates (timer, gem and video skip), store cargo crates, free capsules and the crown shipment, opened in the reward view.</summary>
     public class CratesTests : GameTest
     {
-        static PlayerManager player { get { return PlayerManager.Instance; } }
-        static Database database { get { return DataManager.Instance.gameDatabase; } }
-
         static SlotCrateView Slot(int i) { return Engine.GetField<SlotCrateView[]>(Find<CratesSectionView>(), "m_CrateSlots")[i]; }
 
-        static void Click(IPointerClickHandler view) { view.OnPointerClick(new PointerEventData(null)); }
-
-        /// <summary>Units held, counting the one a card's unlock takes.</summary>
-        static int CardsOwned() { return player.fieldCards.collection.Sum(c => c.unitsForLvlUp + (c.unlocked ? 1 : 0)); }
-
         [Fact]
-        public void ASlotCrateOpensAfterItsTimerAndGrantsWhatItsDefinitionSays()
+        public void ASlotCrateIsReadyOnceItsTimerHasRunOutAndNotBeforeAndGrantsWhatItsDefinitionSays()
         {
             Boot();
             player.AddCrateToTheQueene(CrateType.Rare, 0);
@@ -30,10 +20,19 @@ namespace Game.Tests
             Find<UnlockCrateDetailView>().StartOpeningBtnClicked();
             Assert.Equal((int)CrateState.Processing, player.pendingCrates[0].crateState);
 
-            Skip(database.cratesOpeningTimeCost[(int)CrateType.Rare] + 1);
+            // Its timer runs on the engine's clock: not ready a second early, ready once its time has passed.
+            float time = database.cratesOpeningTimeCost[(int)CrateType.Rare];
+            Skip(time / 2);
+            Assert.InRange((DataManager.Instance.slotCrateTime - UnbiasedTime.Instance.Now()).TotalSeconds, time / 2 - 0.1, time / 2 + 0.1);
+            Skip(time / 2 - 1);
+            Assert.Equal((int)CrateState.Processing, player.pendingCrates[0].crateState);
+            Assert.Equal(0, player.processingSlot);
+            Engine.RunSeconds(1.5f);
             Assert.Equal((int)CrateState.ReadyToCollect, player.pendingCrates[0].crateState);
+            Assert.Equal(-1, player.processingSlot);
+            Assert.False(PlayerPrefs.HasKey("slottimer"));
             int coins = player.playerCoins, gems = player.playerGems;
-            int cards = CardsOwned();
+            int cards = CardUnits();
             Click(Slot(0));
             TapThroughRewards();
 
@@ -41,7 +40,7 @@ namespace Game.Tests
             Assert.Empty(player.pendingCrates);
             Assert.InRange(player.playerCoins - coins, crate.minCredits, crate.maxCredits - 1);
             Assert.InRange(player.playerGems - gems, crate.minGems, crate.maxGems);
-            Assert.Equal(crate.numberOfCards, CardsOwned() - cards);
+            Assert.Equal(crate.numberOfCards, CardUnits() - cards);
             Assert.Equal(MenuType.Crates, MenuManager.instance.currentMenu);
         }
 
@@ -103,7 +102,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFreeCapsuleComesEveryFewHoursAndTheCrownShipmentOpensAContainer()
+        public void AFreeCapsuleComesEveryFewHoursAndTheCrownShipmentOpensAContainerOnlyAfterEnoughWins()
         {
             Boot();
             MenuManager.instance.ShowCratesMenu();
@@ -116,13 +115,23 @@ namespace Game.Tests
             Skip(database.freeCratesTime * 3600 + 1);
             Assert.Equal(capsules, player.accumulatedCrates);
 
-            for (int i = 0; i < database.winsToShipment; i++)
-                player.IncrementCrownVictories();
-            coins = player.playerCoins;
+            // The crown shipment: refused one win short; the stars past the last win are capped; then refused while it cools down.
+            player.IncrementCrownVictories(database.winsToShipment - 1);
             Find<CratesSectionView>().CrownCrateClicked();
-            TapThroughRewards();
+            Assert.Equal("SHIPMENT_ERROR_2", Warning());
+            Assert.False(player.crownCoolDown);
+            player.IncrementCrownVictories(3);
+            Assert.Equal(database.winsToShipment, player.crownVictories);
+            coins = player.playerCoins;
+            gems = player.playerGems;
+            Find<CratesSectionView>().CrownCrateClicked();
             Assert.True(player.crownCoolDown);
+            Assert.True(PlayerPrefsX.GetBool("crownCooldown"));
+            TapThroughRewards();
             Assert.InRange(player.playerCoins - coins, database.sectors[0].crates[(int)CrateType.Rare].minCredits, database.sectors[0].crates[(int)CrateType.Rare].maxCredits - 1);
+            Assert.True(player.playerGems > gems);
+            Find<CratesSectionView>().CrownCrateClicked();
+            Assert.Equal("SHIPMENT_ERROR_1", Warning());
             Skip(database.waitToNext + 1);
             Assert.False(player.crownCoolDown);
             Assert.Equal(0, player.crownVictories);

@@ -8,8 +8,6 @@ namespace Game.Tests
     /// <summary>J18 the daily reward calendar, claimed from its popup on the crates tab.</summary>
     public class DailyRewardTests : GameTest
     {
-        static PlayerManager player { get { return PlayerManager.Instance; } }
-
         [Fact]
         public void TodaysRewardIsGrantedOnceAndTheNextOneADayLater()
         {
@@ -32,7 +30,7 @@ namespace Game.Tests
             Find<DailyRewardPopup>().ClaimBtnClicked();
             Assert.False(player.dailyRewards[1].claimed);
 
-            Skip(DataManager.Instance.gameDatabase.dailyRewardDayDuration + 1);
+            Skip(database.dailyRewardDayDuration + 1);
             Find<DailyRewardPopup>().ClaimBtnClicked();
             Assert.True(player.dailyRewards[1].claimed);
             Assert.Equal(MenuType.OpenFreeCrate, MenuManager.instance.currentMenu);

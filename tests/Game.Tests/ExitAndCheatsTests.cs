@@ -34,7 +34,6 @@ namespace Game.Tests
         public void CheatButtonsAddTwentyAndDeleteFileStartsANewPlayer()
         {
             Boot();
-            PlayerManager player = PlayerManager.Instance;
             int gems = player.playerGems, elixir = player.playerElixir, chips = player.playerChips;
             MenuManager.instance.BtnCheetosGem();
             MenuManager.instance.BtnCheetosElixir();
@@ -50,8 +49,8 @@ namespace Game.Tests
             Application.Quit();
             Engine.Step();
             Boot();
-            Assert.Equal(gems, PlayerManager.Instance.playerGems);
-            Assert.NotEqual("Cheater", PlayerManager.Instance.playerName);
+            Assert.Equal(gems, player.playerGems);
+            Assert.NotEqual("Cheater", player.playerName);
         }
     }
 }

@@ -5,33 +5,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 5: the slot crate timer, the campaign opponent, the cloud save's JSON and persistent damage, through their callers.</summary>
+    /// <summary>Issue 5: the campaign opponent and persistent damage, through their callers (the slot crate timer: CratesTests; the cloud save's JSON: SaveTests).</summary>
     public class GameClassesTests : GameTest
     {
-        static PlayerManager player { get { return PlayerManager.Instance; } }
-        static Database database { get { return DataManager.Instance.gameDatabase; } }
-
-        [Fact]
-        public void ASlotCrateIsReadyOnceItsOpeningTimeHasPassedOnTheEngineClockAndNotBefore()
-        {
-            Boot();
-            player.AddCrateToTheQueene(CrateType.Free, 0);
-            MenuManager.instance.ShowCratesMenu();
-            player.OpenningCrateAtSlot(0);
-            float time = database.cratesOpeningTimeCost[(int)CrateType.Free];
-
-            Skip(time / 2);
-            Assert.InRange((DataManager.Instance.slotCrateTime - UnbiasedTime.Instance.Now()).TotalSeconds, time / 2 - 0.1, time / 2 + 0.1);
-            Skip(time / 2 - 1);
-            Assert.Equal((int)CrateState.Processing, player.pendingCrates[0].crateState);
-            Assert.Equal(0, player.processingSlot);
-
-            Engine.RunSeconds(1.5f);
-            Assert.Equal((int)CrateState.ReadyToCollect, player.pendingCrates[0].crateState);
-            Assert.Equal(-1, player.processingSlot);
-            Assert.False(PlayerPrefs.HasKey("slottimer"));
-        }
-
         [Fact]
         public void TheCampaignOpponentHasFourCardsAtItsSectorsLevelsAndComesBackAfterARestart()
         {
@@ -60,25 +36,6 @@ namespace Game.Tests
             Boot();
             Assert.Equal(sector.bossUnits, player.activeCampaign.GetDeckOpponent().GetCardsIds());
             Assert.Equal(sector.bossUnitsLvl, player.activeCampaign.GetDeckOpponent().GetCardsLvl());
-        }
-
-        [Fact]
-        public void TheFleetComesBackFromTheCloudSave()
-        {
-            Boot();
-            Card card = player.fieldCards.collection.Find(c => !c.unlocked);
-            player.IncrementUnitsOfCard(card.id, 3);
-            FrigateData frigate = player.GetSelectableGameFrigates().Find(f => !f.unlocked);
-            player.UnlockGameFrigate(frigate.frigateId);
-            player.SaveToCloud();
-
-            player.IncrementUnitsOfCard(card.id, 4);
-            FrigateData other = player.GetSelectableGameFrigates().Find(f => !f.unlocked);
-            player.UnlockGameFrigate(other.frigateId);
-            player.LoadFromCloud();
-            Assert.Equal(3, card.unitsForLvlUp);
-            Assert.True(player.FrigateUnlocked(frigate.frigateId));
-            Assert.False(player.FrigateUnlocked(other.frigateId));
         }
 
         [Fact]

@@ -27,7 +27,7 @@ namespace Game.Tests
             Boot();
             BattleManager.tutorial = false;
             BattleManager.playerStage = 0;
-            int stages = Resources.Load<Data.Database>(Host.Scenes.DatabaseName).playerStages.Count;
+            int stages = database.playerStages.Count;
             Loader loader = OpenLoader(-2);
 
             loader.SelectLeft();

@@ -20,7 +20,6 @@ namespace Game.Tests
         public void TheTrainingPreviewShowsTheCampaignOpponentAndStartsNoBattle()
         {
             Boot();
-            PlayerManager player = PlayerManager.Instance;
             Find<TrainningPopUpView>().GoToTrainningMode();
             Assert.Equal(MenuType.TrainingPreview, MenuManager.instance.currentMenu);
             Assert.True(player.trainingBattle);
@@ -33,7 +32,6 @@ namespace Game.Tests
         public void AClosedEventOpensWithACapsuleAnOpenOneShowsItsPreviewAndAnOverdueOneCloses()
         {
             Boot();
-            PlayerManager player = PlayerManager.Instance;
             GameEventViewManager events = Find<GameEventViewManager>();
             Assert.True(player.gameEvents[1].eventClose);
 
@@ -50,10 +48,10 @@ namespace Game.Tests
 
             // An event whose time ran out is closed again and its timer moved into the future.
             Boot();
-            Assert.False(PlayerManager.Instance.gameEvents[1].eventClose);
+            Assert.False(player.gameEvents[1].eventClose);
             PlayerPrefs.SetString("event1Timer", UnbiasedTime.Instance.Now().AddSeconds(-1).ToBinary().ToString());
             Engine.RunFrames(1);
-            Assert.True(PlayerManager.Instance.gameEvents[1].eventClose);
+            Assert.True(player.gameEvents[1].eventClose);
             Assert.True(DataManager.Instance.GetEventTimer(1) > UnbiasedTime.Instance.Now());
         }
     }

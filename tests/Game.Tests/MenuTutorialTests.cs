@@ -9,15 +9,10 @@ namespace Game.Tests
     /// <summary>J28: onboarding (name, avatar, first battle) and the fleet and crates menu tutorials.</summary>
     public class MenuTutorialTests : GameTest
     {
-        /// <summary>A player past the first four story missions, so out of the main tutorial.</summary>
         void BootPastTheTutorial()
         {
             Boot();
-            for (int mission = 0; mission < 4; mission++)
-            {
-                PlayerManager.Instance.SetActiveActMission(0, mission);
-                PlayerManager.Instance.CompleteStoryMission();
-            }
+            FinishTutorial();
             SaveLoadManager.SaveAll();
             Boot();
         }
@@ -54,11 +49,11 @@ namespace Game.Tests
             onboarding.BattleBtnClicked();
             Engine.RunSeconds(3);
 
-            Assert.Equal("Rookie", PlayerManager.Instance.playerName);
+            Assert.Equal("Rookie", player.playerName);
             Assert.Equal(1, PlayerPrefs.GetInt("nameSet"));
-            Assert.Equal(5, PlayerManager.Instance.factionId);
-            Assert.Equal(1, PlayerManager.Instance.portraitId);
-            Assert.Equal(Data.GameMode.OfflineCampaign, PlayerManager.Instance.gameMode);
+            Assert.Equal(5, player.factionId);
+            Assert.Equal(1, player.portraitId);
+            Assert.Equal(Data.GameMode.OfflineCampaign, player.gameMode);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
         }
 
@@ -66,14 +61,14 @@ namespace Game.Tests
         public void TheFleetTutorialRunsOnTheFirstCollectionVisitAfterTheMainTutorial()
         {
             BootPastTheTutorial();
-            Assert.False(PlayerManager.Instance.completedFleetTutorial);
+            Assert.False(player.completedFleetTutorial);
             MenuManager.instance.ShowCollectionMenu();
             Engine.RunSeconds(2);
             CollectionTutorial tutorial = Find<CollectionTutorial>();
             Assert.NotNull(tutorial);
 
-            ClickThrough(tutorial.FinishCurrentSheet, () => PlayerManager.Instance.completedFleetTutorial);
-            Assert.True(PlayerManager.Instance.completedFleetTutorial);
+            ClickThrough(tutorial.FinishCurrentSheet, () => player.completedFleetTutorial);
+            Assert.True(player.completedFleetTutorial);
             Assert.True(PlayerPrefsX.GetBool("completedFleetTutorial"));
             Assert.Contains("[GA] LogEvent TUTORIAL COLLECTION TEXT_11 0", Engine.log);
             Assert.Null(Find<CollectionTutorial>());
@@ -83,14 +78,14 @@ namespace Game.Tests
         public void TheCratesTutorialRunsOnceTheFirstCrateIsOwned()
         {
             BootPastTheTutorial();
-            PlayerManager.Instance.FirstPvPCrate();
+            player.FirstPvPCrate();
             MenuManager.instance.ShowCratesMenu();
             Engine.RunSeconds(2);
             CratesTutorial tutorial = Find<CratesTutorial>();
             Assert.NotNull(tutorial);
 
-            ClickThrough(tutorial.FinishCurrentSheet, () => PlayerManager.Instance.completedCratesTutorial);
-            Assert.True(PlayerManager.Instance.completedCratesTutorial);
+            ClickThrough(tutorial.FinishCurrentSheet, () => player.completedCratesTutorial);
+            Assert.True(player.completedCratesTutorial);
             Assert.Contains("[GA] LogEvent TUTORIAL CRATES_SUBSTEP_1 TEXT_3 0", Engine.log);
             Assert.Null(Find<CratesTutorial>());
         }

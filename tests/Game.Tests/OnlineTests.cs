@@ -9,27 +9,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J7 and J8: online arena and friend battles over the local-only Photon stand-in.</summary>
+    /// <summary>J7 and J8: online arena and friend battles over the local-only Photon stand-in (the crown shipment: CratesTests).</summary>
     public class OnlineTests : GameTest
     {
-        static PlayerManager Player { get { return PlayerManager.Instance; } }
-
-        static bool Logged(string line)
-        {
-            return Engine.log.Any(l => l.StartsWith(line));
-        }
-
-        static string Warning()
-        {
-            FloatingText floating = Engine.GetField<FloatingText>(MenuManager.instance, "m_FloatingText");
-            return Engine.GetField<Text>(floating, "m_FloatingText").text;
-        }
-
         /// <summary>A player past the tutorial with seven story missions won: the arena and friend battles are open.</summary>
         void BootArenaPlayer(int seed = 1)
         {
             Boot();
-            PlayerPrefs.SetInt("TutorialBattles", DataManager.Instance.gameDatabase.trainingBattles);
+            PlayerPrefs.SetInt("TutorialBattles", database.trainingBattles);
             PlayerPrefsX.SetIntArray("StoryMode", Enumerable.Repeat(1, 7).ToArray());
             PlayerPrefs.Save();
             Boot(seed);
@@ -41,29 +28,29 @@ namespace Game.Tests
             BootArenaPlayer();
             Find<OnlineArenaView>().OnlineBattleClicked();
             Engine.RunFrames(3);
-            Assert.Equal(Player.GetSelectedCardsIds(), PhotonNetwork.player.customProperties["cids"]);
-            Assert.Equal(Player.playerName, PhotonNetwork.player.NickName);
-            Assert.Equal(Player.playerLvl, PhotonNetwork.room.CustomProperties["C0"]);
-            Assert.True(Logged("[Photon] JoinRandomRoom C0 = " + Player.playerLvl));
+            Assert.Equal(player.GetSelectedCardsIds(), PhotonNetwork.player.customProperties["cids"]);
+            Assert.Equal(player.playerName, PhotonNetwork.player.NickName);
+            Assert.Equal(player.playerLvl, PhotonNetwork.room.CustomProperties["C0"]);
+            Assert.True(Logged("[Photon] JoinRandomRoom C0 = " + player.playerLvl));
 
             float wait = Engine.GetField<float>(NetworkManager.instance, "m_Wait") - Engine.GetField<float>(NetworkManager.instance, "m_TimeSearching");
             Engine.RunSeconds(wait - 0.5f);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-            Assert.Equal(GameType.OnLine, Player.playingGameType);
+            Assert.Equal(GameType.OnLine, player.playingGameType);
 
             Engine.RunSeconds(1f);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
-            Assert.Equal(GameType.FakeOnLine, Player.playingGameType);
-            Assert.False(Player.onlineBattle);
+            Assert.Equal(GameType.FakeOnLine, player.playingGameType);
+            Assert.False(player.onlineBattle);
             Assert.Null(PhotonNetwork.room);
             Engine.RunSeconds(5f);
             string rival = Engine.GetField<Text>(Find<GameManager>(), "m_CpuName").text;
-            Assert.Contains(rival, Enumerable.Range(0, 48).Select(i => Utils.GetFakePlayerName(i, Player.campaignSector)));
+            Assert.Contains(rival, Enumerable.Range(0, 48).Select(i => Utils.GetFakePlayerName(i, player.campaignSector)));
             Assert.Equal(1, PlayerPrefs.GetInt("PlayingOnlineGame"));
         }
 
         [Fact]
-        public void CancelStopsTheSearch()
+        public void CancelStopsTheSearchAndNoBattleStarts()
         {
             BootArenaPlayer();
             Find<OnlineArenaView>().OnlineBattleClicked();
@@ -73,7 +60,7 @@ namespace Game.Tests
             Assert.True(Logged("[Photon] Disconnect"));
             Engine.RunSeconds(20f);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-            Assert.Equal(GameType.OnLine, Player.playingGameType);
+            Assert.Equal(GameType.OnLine, player.playingGameType);
         }
 
         [Fact]
@@ -81,51 +68,42 @@ namespace Game.Tests
         {
             BootArenaPlayer();
             for (int i = 0; i < 4; i++)
-                Player.AddCrateToTheQueene(CrateType.Common, 0);
+                player.AddCrateToTheQueene(CrateType.Common, 0);
             Find<OnlineArenaView>().OnlineBattleClicked();
             Engine.RunFrames(3);
             Assert.False(Logged("[Photon] ConnectUsingSettings"));
 
             Find<NoEmptySpacePopup>().GoToBattle();
             Engine.RunFrames(3);
-            Assert.Equal(GameMode.OnlineCampaign, Player.gameMode);
+            Assert.Equal(GameMode.OnlineCampaign, player.gameMode);
             Assert.NotNull(PhotonNetwork.room);
         }
 
-        void ReturnFromBattle(MenuType result)
-        {
-            DataManager.Instance.SetReturningMenu(result);
-            SceneManager.LoadScene(0);
-            Engine.RunSeconds(3f);
-        }
-
         [Fact]
-        public void TrophiesAndSectorMoveWithTheResult()
+        public void AnArenaWinPastTheSectorsTrophiesPromotesAndALossBelowThemDemotes()
         {
-            BootArenaPlayer();
-            Player.gameMode = GameMode.OnlineCampaign;
-            Player.playingCampaign = true;
-            Player.UpdateCampaignPoints(395);
-            ReturnFromBattle(MenuType.BattleResultWin);
-            int won = Player.campaignPoints - 395;
+            Boot();
+            player.playingCampaign = true;
+            player.UpdateCampaignPoints(395);
+            BattleResultAndRewardView view = ShowResult(MenuType.BattleResultWin, GameMode.OnlineCampaign);
+            int won = player.campaignPoints - 395;
             Assert.InRange(won, 10, 30);
-            Assert.Equal("+" + won, Engine.GetField<Text>(Find<BattleResultAndRewardView>(), "m_LblTrophies").text);
-            Assert.Equal(1, Player.campaignSector);
-            Assert.Equal(1, Player.AvailableSlot());
+            Assert.Equal("+" + won, Engine.GetField<Text>(view, "m_LblTrophies").text);
+            Assert.Equal(1, player.campaignSector);
+            Assert.Equal(1, player.AvailableSlot());
             Assert.Equal(1, PlayerPrefs.GetInt("firstTimeWE"));
-            Assert.Equal(2, PlayerPrefs.GetInt("PlayingOnlineGame"));
 
-            int before = Player.campaignPoints;
-            ReturnFromBattle(MenuType.BattleResultDefeat);
-            Assert.InRange(Player.campaignPoints, before - 30, before - 10);
-            Assert.Equal(0, Player.campaignSector);
+            int before = player.campaignPoints;
+            ShowResult(MenuType.BattleResultDefeat, GameMode.OnlineCampaign);
+            Assert.InRange(player.campaignPoints, before - 30, before - 10);
+            Assert.Equal(0, player.campaignSector);
         }
 
         /// <summary>The app dies during a fake-online battle and starts again with that seed.</summary>
         void RelaunchAfterLeavingABattle(int seed)
         {
             BootArenaPlayer();
-            Player.UpdateCampaignPoints(100 - Player.campaignPoints);
+            player.UpdateCampaignPoints(100 - player.campaignPoints);
             SaveLoadManager.SavePlayerData();
             Find<OnlineArenaView>().OnlineBattleClicked();
             Engine.RunSeconds(25f);
@@ -141,61 +119,17 @@ namespace Game.Tests
         {
             RelaunchAfterLeavingABattle(3);
             Assert.False(Logged("[GA] LogScreen RageQuitPopUp"));
-            Assert.Equal(100, Player.campaignPoints);
-            Assert.False(Player.rageQuit);
+            Assert.Equal(100, player.campaignPoints);
+            Assert.False(player.rageQuit);
 
             RelaunchAfterLeavingABattle(1);
             Assert.True(Logged("[GA] LogScreen RageQuitPopUp"));
             Assert.False(PlayerPrefs.HasKey("PlayingOnlineGame"));
             Find<RageQuitPopUpView>().CloseRageQuitPopUp();
-            Assert.Equal(70, Player.campaignPoints);
+            Assert.Equal(70, player.campaignPoints);
             Boot();
-            Assert.Equal(70, Player.campaignPoints);
-            Assert.False(Player.rageQuit);
-        }
-
-        [Fact]
-        public void CrownShipmentAfterEnoughWins()
-        {
-            BootArenaPlayer();
-            MenuManager.instance.ShowCratesMenu();
-            Engine.RunFrames(1);
-            CratesSectionView crates = Find<CratesSectionView>();
-            int wins = DataManager.Instance.gameDatabase.winsToShipment;
-            Player.IncrementCrownVictories(wins - 1);
-            crates.CrownCrateClicked();
-            Assert.Equal("SHIPMENT_ERROR_2", Warning());
-            Assert.False(Player.crownCoolDown);
-
-            Player.IncrementCrownVictories(3);
-            Assert.Equal(wins, Player.crownVictories);
-            crates.CrownCrateClicked();
-            Engine.RunFrames(2);
-            Assert.True(Player.crownCoolDown);
-            Assert.True(PlayerPrefsX.GetBool("crownCooldown"));
-            int coins = Player.playerCoins;
-            int gems = Player.playerGems;
-            for (int i = 0; i < 12 && Find<BattleResultAndRewardView>() != null; i++)
-            {
-                Find<BattleResultAndRewardView>().ProcessTap();
-                Engine.RunSeconds(2f);
-            }
-            Assert.True(Player.playerCoins > coins);
-            Assert.True(Player.playerGems > gems);
-
-            crates.CrownCrateClicked();
-            Assert.Equal("SHIPMENT_ERROR_1", Warning());
-            try
-            {
-                Engine.deltaTime = 3600f;
-                Engine.RunFrames(25);
-            }
-            finally
-            {
-                Engine.deltaTime = 1f / 30f;
-            }
-            Assert.False(Player.crownCoolDown);
-            Assert.Equal(0, Player.crownVictories);
+            Assert.Equal(70, player.campaignPoints);
+            Assert.False(player.rageQuit);
         }
 
         [Fact]

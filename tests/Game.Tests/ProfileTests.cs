@@ -26,49 +26,44 @@ namespace Game.Tests
             Engine.GetField<PortraitView[]>(Find<PortraitViewManager>(), "m_Portraits")[faction * 8 + portrait].OnPointerClick(null);
         }
 
-        static string Warning()
-        {
-            return Engine.GetField<Text>(Find<FloatingText>(), "m_FloatingText").text;
-        }
-
         [Fact]
         public void TheProfileRenamesThePlayerAndPicksAnUnlockedPortrait()
         {
             PlayerProfileView profile = OpenProfile();
             Assert.Equal(Data.MenuType.PlayerProfile, MenuManager.instance.currentMenu);
-            Assert.Equal(PlayerManager.Instance.playerName, Engine.GetField<InputField>(profile, "m_PlayerName").text);
+            Assert.Equal(player.playerName, Engine.GetField<InputField>(profile, "m_PlayerName").text);
 
             Rename(profile, "Commander");
             profile.BtnPhotoClicked();
             ClickPortrait(5, 1);
 
-            Assert.Equal("Commander", PlayerManager.Instance.playerName);
+            Assert.Equal("Commander", player.playerName);
             Assert.Equal("Commander", PlayerPrefs.GetString("PlayerName"));
             Assert.Equal(1, PlayerPrefs.GetInt("nameSet"));
             Assert.Equal(5, PlayerPrefs.GetInt("PlayerFactionId"));
             Assert.Equal(1, PlayerPrefs.GetInt("PlayerPortraitId"));
-            Assert.Equal(5, PlayerManager.Instance.factionId);
-            Assert.Equal(1, PlayerManager.Instance.portraitId);
+            Assert.Equal(5, player.factionId);
+            Assert.Equal(1, player.portraitId);
         }
 
         [Fact]
         public void NamesOutsideThreeToTenCharactersAndLockedPortraitsAreRefused()
         {
             PlayerProfileView profile = OpenProfile();
-            string name = PlayerManager.Instance.playerName;
+            string name = player.playerName;
 
             Rename(profile, "");
             Assert.Equal("NAME_CANNOT_BE_EMPTY", Warning());
             Rename(profile, "Al");
             Assert.Equal("NAME_INVALID_SIZE", Warning());
             Rename(profile, "Commander11");
-            Assert.Equal(name, PlayerManager.Instance.playerName);
+            Assert.Equal(name, player.playerName);
             Assert.False(PlayerPrefs.HasKey("nameSet"));
 
             profile.BtnPhotoClicked();
             ClickPortrait(0, 0);
             Assert.Equal("LOCKED_AVATAR", Warning());
-            Assert.False(PlayerManager.Instance.SavedPortraitInfo());
+            Assert.False(player.SavedPortraitInfo());
         }
     }
 }

@@ -19,7 +19,6 @@ namespace Game.Tests
 
         static void AssertFirstMissionLoaded()
         {
-            PlayerManager player = PlayerManager.Instance;
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.Equal(0, player.activeActMission.actId);
             Assert.Equal(0, player.activeActMission.missionId);
@@ -35,7 +34,7 @@ namespace Game.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("ForcedTutorial"));
             Assert.Equal(0, PlayerPrefs.GetInt("TutorialSkipped"));
             string name = PlayerPrefs.GetString("PlayerName");
-            Assert.Equal(name, PlayerManager.Instance.playerName);
+            Assert.Equal(name, player.playerName);
             Assert.NotEqual("ENTER_NAME", name);
 
             // The next launch, still before the first battle, goes straight to the mission: no second draw, same name.
@@ -43,7 +42,7 @@ namespace Game.Tests
             AssertFirstMissionLoaded();
             Assert.DoesNotContain(Engine.log, line => line.Contains("TUTORIAL_AB_TESTING"));
             Assert.Equal(0, PlayerPrefs.GetInt("TutorialSkipped"));
-            Assert.Equal(name, PlayerManager.Instance.playerName);
+            Assert.Equal(name, player.playerName);
         }
 
         [Fact]
@@ -51,7 +50,7 @@ namespace Game.Tests
         {
             TapSplash(1);
             AssertFirstMissionLoaded();
-            Assert.True(PlayerManager.Instance.skipTutorial);
+            Assert.True(player.skipTutorial);
             Assert.Equal(1, PlayerPrefs.GetInt("TutorialSkipped"));
             Assert.False(PlayerPrefs.HasKey("PlayerName"));
         }
@@ -60,14 +59,9 @@ namespace Game.Tests
         public void APlayerPastTheTutorialGoesToTheEventMenu()
         {
             Boot();
-            for (int i = 0; i < DataManager.Instance.gameDatabase.trainingBattles; i++)
-            {
-                PlayerManager.Instance.SetActiveActMission(0, i);
-                PlayerManager.Instance.CompleteStoryMission();
-                PlayerManager.Instance.IncrementTutorialBattles();
-            }
+            FinishTutorial();
             TapSplash(1);
-            Assert.False(PlayerManager.Instance.inTutorial);
+            Assert.False(player.inTutorial);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
             Assert.Equal(MenuType.EventSelection, MenuManager.instance.currentMenu);
             Assert.False(PlayerPrefs.HasKey("ForcedTutorial"));

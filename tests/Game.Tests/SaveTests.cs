@@ -13,7 +13,6 @@ namespace Game.Tests
         public void SaveAllThenAFreshBootLoadsTheSameCardsDecksCratesAndStory()
         {
             Boot();
-            PlayerManager player = PlayerManager.Instance;
             Card card = player.fieldCards.collection.Find(c => !c.unlocked);
             player.IncrementUnitsOfCard(card.id, 3);
             player.ModifySelectedDeck(2);
@@ -24,7 +23,6 @@ namespace Game.Tests
             SaveLoadManager.SaveAll();
 
             Boot();
-            player = PlayerManager.Instance;
             Assert.True(player.GetCard(card.id).unlocked);
             Assert.Equal(card.unitsForLvlUp, player.GetCard(card.id).unitsForLvlUp);
             Assert.Equal(2, player.currentDeck);
@@ -38,15 +36,13 @@ namespace Game.Tests
         public void AnOldSaveIsWipedOnceKeepingNameAndAvatarsAndTheResetPopUpPaysGems()
         {
             Boot();
-            PlayerManager.Instance.UpdatePlayerName("Veteran");
-            PlayerManager.Instance.UnlockPortrait(0, 0);
-            PlayerManager.Instance.UpdatePlayerCoins(900);
+            player.UpdatePlayerName("Veteran");
+            player.UnlockPortrait(0, 0);
+            player.UpdatePlayerCoins(900);
             PlayerPrefs.DeleteKey("ResetBalancing_1.18.2");
             PlayerPrefs.Save();
 
             Boot();
-            PlayerManager player = PlayerManager.Instance;
-            Database database = DataManager.Instance.gameDatabase;
             Assert.Equal(database.playerInitialCoins, player.playerCoins);
             Assert.Equal("Veteran", player.playerName);
             Assert.True(player.PortraitUnlocked(0, 0));
@@ -55,12 +51,6 @@ namespace Game.Tests
             Engine.RunSeconds(2);
             Assert.Equal(database.playerInitialGems + 250, player.playerGems);
             Assert.True(player.resetPopUpShowed);
-        }
-
-        static MenuSettingsView OpenSettings()
-        {
-            Find<GameEventViewManager>().SettingsBtnClicked();
-            return Find<MenuSettingsView>();
         }
 
         static bool Shown(Object popup, string button)
@@ -72,9 +62,10 @@ namespace Game.Tests
         public void CloudSaveThenRestoreOnAWipedDeviceBringsThePlayerBack()
         {
             Boot();
-            PlayerManager player = PlayerManager.Instance;
             Card card = player.fieldCards.collection.Find(c => !c.unlocked);
             player.IncrementUnitsOfCard(card.id, 3);
+            FrigateData frigate = player.GetSelectableGameFrigates().Find(f => !f.unlocked);
+            player.UnlockGameFrigate(frigate.frigateId);
             player.UpdatePlayerCoins(700);
             player.UpdatePlayerName("Cloudy");
             player.SetActiveActMission(0, 0);
@@ -92,8 +83,8 @@ namespace Game.Tests
 
             SaveLoadManager.DeleteAll();
             Boot();
-            player = PlayerManager.Instance;
             Assert.False(player.GetCard(card.id).unlocked);
+            Assert.False(player.FrigateUnlocked(frigate.frigateId));
             MenuManager.instance.ShowEventMenu();
             Engine.RunFrames(2);
             Assert.True(PlayerPrefs.HasKey("userAdviced"));
@@ -106,10 +97,11 @@ namespace Game.Tests
 
             Assert.Equal(coins, player.playerCoins);
             Assert.Equal("Cloudy", player.playerName);
-            Assert.True(player.GetCard(card.id).unlocked);
+            Assert.Equal(3, player.GetCard(card.id).unitsForLvlUp);
+            Assert.True(player.FrigateUnlocked(frigate.frigateId));
             Assert.True(player.MissionCompleted(0, 0));
             Boot();
-            Assert.Equal(coins, PlayerManager.Instance.playerCoins);
+            Assert.Equal(coins, player.playerCoins);
         }
     }
 }

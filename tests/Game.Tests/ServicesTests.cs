@@ -6,27 +6,16 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J23 to J27: ads, analytics, notifications, leaderboard and community reach their stand-ins.</summary>
+    /// <summary>J24 to J27: analytics, notifications, leaderboard and community reach their stand-ins (J23, the ads: ShopTests' wheel).</summary>
     public class ServicesTests : GameTest
     {
-        [Fact]
-        public void AFinishedAdPaysTheWheelSpinAndAdvancesTheVideoBar()
-        {
-            Boot();
-            Find<FortuneWheelManager>().ShowAd();
-            Engine.RunSeconds(7);
-            Assert.Contains("Advertisement.Show(rewardedVideo)", Engine.log);
-            Assert.Equal(1, PlayerPrefs.GetInt("firstSpin"));
-            Assert.Equal(1, PlayerPrefs.GetInt("VideoSpins"));
-        }
-
         [Fact]
         public void BootAndACardPurchaseReachGoogleAnalyticsAndFacebook()
         {
             Boot();
             Assert.Contains("[GA] StartSession", Engine.log);
             Assert.Contains("[GA] LogScreen Splash", Engine.log);
-            Card card = PlayerManager.Instance.fieldCards.collection[0];
+            Card card = player.fieldCards.collection[0];
             MenuManager.instance.ShowBuyCardPopUp(card, 5, 100);
             Find<BuyCardPopUp>().BuyBtnClicked();
             Assert.Contains("[FB] LogAppEvent fb_mobile_spent_credits 100 {mygame_purchased_item=BuyCard}", Engine.log);
@@ -37,7 +26,7 @@ namespace Game.Tests
         public void PausingSchedulesRemindersAndResumingCancelsThem()
         {
             Boot();
-            PlayerManager.Instance.AddCrateToTheQueene(CrateType.Rare, 0);
+            player.AddCrateToTheQueene(CrateType.Rare, 0);
             Engine.log.Clear();
             Engine.SendApplicationPause(true);
             Engine.SendApplicationPause(false);
@@ -50,7 +39,7 @@ namespace Game.Tests
         public void CrateRemindersSwitchedOffInTheShopAreNotScheduled()
         {
             Boot();
-            PlayerManager.Instance.AddCrateToTheQueene(CrateType.Rare, 0);
+            player.AddCrateToTheQueene(CrateType.Rare, 0);
             MenuManager.instance.ShowShopMenu();
             Find<ShopViewManager>().AskUserPermission();
             Engine.SendApplicationPause(true);
@@ -63,8 +52,8 @@ namespace Game.Tests
         public void CrownVictoriesSubmitTheTotalStarsToTheLeaderboard()
         {
             Boot();
-            PlayerManager.Instance.IncrementCrownVictories(3);
-            PlayerManager.Instance.IncrementCrownVictories(2);
+            player.IncrementCrownVictories(3);
+            player.IncrementCrownVictories(2);
             Assert.Contains("[CloudOnce] SubmitScore TopCommanders 3", Engine.log);
             Assert.Contains("[CloudOnce] SubmitScore TopCommanders 5", Engine.log);
         }

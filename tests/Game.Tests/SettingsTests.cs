@@ -8,21 +8,15 @@ namespace Game.Tests
     /// <summary>J20: settings: music, sound effects, notifications and language.</summary>
     public class SettingsTests : GameTest
     {
-        MenuSettingsView OpenSettings()
-        {
-            Boot();
-            Find<GameEventViewManager>().SettingsBtnClicked();
-            return Find<MenuSettingsView>();
-        }
-
         static string LanguageLabel(MenuSettingsView settings)
         {
             return Engine.GetField<Text>(settings, "m_LblCurrentLanguage").text;
         }
 
         [Fact]
-        public void SettingsSwitchMusicSoundNotificationsAndLanguage()
+        public void SettingsSwitchOffOutliveARestartSwitchBackOnAndTheLanguageWraps()
         {
+            Boot();
             MenuSettingsView settings = OpenSettings();
             Assert.Equal("LANGUAGE_0", LanguageLabel(settings));
 
@@ -30,46 +24,38 @@ namespace Game.Tests
             settings.ChangeSoundFxProfile();
             settings.ChangeNotificationsProfile();
             settings.RightArrowClicked();
-
             Assert.False(AudioController.Instance.musicEnabled);
             Assert.True(AudioController.Instance.soundMuted);
             Assert.Equal(0, PlayerPrefs.GetInt("MusicProfile"));
             Assert.Equal(0, PlayerPrefs.GetInt("FxProfile"));
-            Assert.False(PlayerManager.Instance.AreEventNotificationsEnabled());
+            Assert.False(player.AreEventNotificationsEnabled());
             Assert.Equal(0, PlayerPrefs.GetInt("eventNotif"));
             Assert.Equal(1, PlayerPrefs.GetInt("Lang"));
             Assert.Contains("[Language] SwitchLanguage ES", Engine.log);
             Assert.Equal("LANGUAGE_1", LanguageLabel(settings));
-        }
 
-        [Fact]
-        public void SettingsOutliveARestartSwitchBackOnAndTheLanguageWraps()
-        {
-            MenuSettingsView settings = OpenSettings();
-            settings.ChangeMusicProfile();
-            settings.ChangeSoundFxProfile();
-            settings.RightArrowClicked();
-
+            Engine.log.Clear();
+            Boot();
             settings = OpenSettings();
             Assert.False(AudioController.Instance.musicEnabled);
             Assert.True(AudioController.Instance.soundMuted);
-            Assert.Equal(1, PlayerManager.Instance.languageProfile);
+            Assert.False(player.AreEventNotificationsEnabled());
+            Assert.Equal(1, player.languageProfile);
             Assert.Contains("[Language] SwitchLanguage ES", Engine.log);
 
             settings.LeftArrowClicked();
             settings.LeftArrowClicked();
-            Assert.Equal(7, PlayerManager.Instance.languageProfile);
+            Assert.Equal(7, player.languageProfile);
             Assert.Contains("[Language] SwitchLanguage KO", Engine.log);
             Assert.Equal("LANGUAGE_7", LanguageLabel(settings));
             settings.RightArrowClicked();
-            Assert.Equal(0, PlayerManager.Instance.languageProfile);
+            Assert.Equal(0, player.languageProfile);
             Assert.True(Language.mustUpdateFont);
             settings.ChangeMusicProfile();
             Assert.True(AudioController.Instance.musicEnabled);
             settings.ChangeNotificationsProfile();
-            settings.ChangeNotificationsProfile();
-            Assert.True(PlayerManager.Instance.AreEventNotificationsEnabled());
-            Assert.True(PlayerManager.Instance.showedOrbExPopUp);
+            Assert.True(player.AreEventNotificationsEnabled());
+            Assert.True(player.showedOrbExPopUp);
             Assert.Contains("[Audio] PlayMusic menu", Engine.log);
         }
     }

@@ -7,12 +7,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J16 the shop (daily deals, card packs, gem exchange, in-app products) and J17 the fortune wheel.</summary>
+    /// <summary>J16 the shop (daily deals, card packs, gem exchange, in-app products), J17 the fortune wheel and J23 its rewarded ad.</summary>
     public class ShopTests : GameTest
     {
-        static PlayerManager player { get { return PlayerManager.Instance; } }
-        static Database database { get { return DataManager.Instance.gameDatabase; } }
-
         static T[] Views<T>(string field) { return Engine.GetField<T[]>(Find<ShopViewManager>(), field); }
 
         static void SetCurrencies(int coins, int gems)
@@ -132,7 +129,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheWheelGivesAFreeSpinThenAnAdSpin()
+        public void TheWheelGivesAFreeSpinThenASpinPaidByAFinishedAd()
         {
             Boot();
             int coins = player.playerCoins, gems = player.playerGems;
@@ -145,6 +142,7 @@ namespace Game.Tests
             Find<FortuneWheelManager>().TurnWheel();
             Engine.RunSeconds(7);
             Assert.Contains("[GA] LogEvent Lootmatic SpinWithVideo  0", Engine.log);
+            Assert.Contains("Advertisement.Show(rewardedVideo)", Engine.log);
             Assert.Equal(1, PlayerPrefs.GetInt("VideoSpins"));
             Assert.True(player.playerCoins > coins || player.playerGems > gems);
         }

@@ -17,14 +17,8 @@ namespace Game.Tests
         /// <summary>Finishes the tutorial missions and wins the trophies of the first arena, as a player reaching the event has.</summary>
         static void Promote()
         {
-            PlayerManager player = PlayerManager.Instance;
-            for (int mission = 0; mission < DataManager.Instance.gameDatabase.trainingBattles; mission++)
-            {
-                player.SetActiveActMission(0, mission);
-                player.CompleteStoryMission();
-                player.IncrementTutorialBattles();
-            }
-            player.ModifySectorInfluence(DataManager.Instance.gameDatabase.GetMaxPointsOfSector((SectorType)player.campaignSector));
+            FinishTutorial();
+            player.ModifySectorInfluence(database.GetMaxPointsOfSector((SectorType)player.campaignSector));
             MenuManager.instance.ShowEventMenu();
         }
 
@@ -32,8 +26,6 @@ namespace Game.Tests
         public void OpensAtItsArenaAndPaysACapsulePerWinAndAContainerAfterTheThird()
         {
             Boot();
-            PlayerManager player = PlayerManager.Instance;
-            Database database = DataManager.Instance.gameDatabase;
             MenuManager.instance.ShowEventMenu();
             Assert.True(Blocked());
             Find<ModeSelectionView>().WeeklyEventClosedBtnClicked();
@@ -56,7 +48,7 @@ namespace Game.Tests
                 if (battle == 1)
                 {
                     // A loss leaves the battle to be fought again.
-                    Assert.Equal(MenuType.EventSelection, BattleResultTests.TapThrough(BattleResultTests.ShowResult(MenuType.BattleResultDefeat, GameMode.WeeklyEvent, GameType.OffLine)));
+                    Assert.Equal(MenuType.EventSelection, TapThrough(ShowResult(MenuType.BattleResultDefeat, GameMode.WeeklyEvent, GameType.OffLine)));
                     Assert.Equal(1, player.weeklyEvent.wins);
                     Find<ModeSelectionView>().WeeklyEventBtnClicked();
                     Find<MissionViewManager>().BtnBattleClicked();
@@ -65,7 +57,7 @@ namespace Game.Tests
 
                 int coins = player.playerCoins;
                 CrateDefinition capsule = database.weeklyRewardCapsules[battle];
-                Assert.Equal(MenuType.EventSelection, BattleResultTests.TapThrough(BattleResultTests.ShowResult(MenuType.BattleResultWin, GameMode.WeeklyEvent, GameType.OffLine)));
+                Assert.Equal(MenuType.EventSelection, TapThrough(ShowResult(MenuType.BattleResultWin, GameMode.WeeklyEvent, GameType.OffLine)));
                 Assert.Equal(battle + 1, player.weeklyEvent.wins);
                 if (battle < 2)
                     Assert.InRange(player.playerCoins - coins, capsule.minCredits, capsule.maxCredits - 1);
@@ -85,21 +77,21 @@ namespace Game.Tests
         {
             Boot();
             Promote();
-            PlayerManager.Instance.CompleteWeeklyEventBattle();
+            player.CompleteWeeklyEventBattle();
             SaveLoadManager.SaveWeeklyEvent();
             Boot();
-            WeeklyEvent running = PlayerManager.Instance.weeklyEvent;
+            WeeklyEvent running = player.weeklyEvent;
             Assert.Equal(1, running.wins);
 
             PlayerPrefs.SetString("weeklyEventTimer", UnbiasedTime.Instance.Now().AddSeconds(-1).ToBinary().ToString());
             Engine.RunFrames(1);
-            WeeklyEvent fresh = PlayerManager.Instance.weeklyEvent;
+            WeeklyEvent fresh = player.weeklyEvent;
             Assert.NotSame(running, fresh);
             Assert.Equal(0, fresh.wins);
             Assert.Equal(3, fresh.battles.Count);
             Assert.InRange((DataManager.Instance.weeklyEventTime - UnbiasedTime.Instance.Now()).TotalDays, 6.9, 7);
             Boot();
-            Assert.Equal(0, PlayerManager.Instance.weeklyEvent.wins);
+            Assert.Equal(0, player.weeklyEvent.wins);
         }
     }
 }
