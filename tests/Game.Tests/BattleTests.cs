@@ -75,6 +75,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithNobodyDeployingTheBoostsTheTimerAndASuddenDeathEndTheRoundInADraw()
+        {
+            Boot();
+            StartBattle(GameMode.OfflineCampaign);
+            AI.CpuController.instance.enabled = false;
+            int[] periods = database.onLineBoostTimes;
+            Engine.RunSeconds(periods.Sum() + 30);
+            Assert.Equal(System.Math.Pow(database.timerBoost, periods.Length - 1), player.cooldownBoost, 3);
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+
+            Engine.RunSeconds(60);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+            Assert.Equal(MenuType.BattleResultDraw, MenuManager.instance.currentMenu);
+            Assert.Equal(1, player.totalTiedBattles);
+        }
+
+        [Fact]
         public void ACardIsRefusedUntilItsCooldownIsNearlyOverAndANearlyReadyOneSpawnsWhenItEnds()
         {
             Boot();
