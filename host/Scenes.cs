@@ -69,7 +69,7 @@ namespace Host
 
         static void BuildMenu()
         {
-            Root<DataManager>();
+            Engine.SetField(Root<DataManager>(), "m_Database", Resources.Load<Database>(DatabaseName));
             Root<PlayerManager>();
             AnalyticsHelper analytics = Root<AnalyticsHelper>();
             Engine.SetField(analytics, "m_GoogleAnalytics", analytics.gameObject.AddComponent<GoogleAnalyticsV4>());

@@ -94,7 +94,7 @@ namespace Data
             }
             int maxSector;
 
-            // The InnerEmpire sector never lets maxSector rise above it. Elsewhere, an influence
+            // Sector10 never lets maxSector rise above it. Elsewhere, an influence
             // of 0.65 or more lets decks come from the next sector, e.g. sector 2 at 0.7 draws up
             // to sector 3.
             if (PlayerManager.Instance.campaignSector == (int)SectorType.Sector10)

@@ -14,7 +14,6 @@ namespace Game
 	{
 		#region Attributes
 		[SerializeField] Database m_Database;
-		[SerializeField] string m_DatabaseName = "Database";
 		[SerializeField] Sprite[] m_CommanderPortraits;
 		[SerializeField] Sprite m_BlankPortrait;
 
@@ -69,16 +68,13 @@ namespace Game
 
 		#region MonoBehaviour
 		/// <summary>
-		/// The first instance survives scene loads; a later copy destroys its own GameObject. A scene
-		/// that leaves the Database unset (or blank) gets the asset from Resources.
+		/// The first instance survives scene loads; a later copy destroys its own GameObject.
 		/// </summary>
 		void Awake()
 		{
 			if (s_Instance == null || s_Instance == this) {
 				s_Instance = this;
 				DontDestroyOnLoad(this);
-				if (m_Database == null || m_Database.sectors == null || m_Database.sectors.Count == 0)
-					m_Database = Resources.Load<Database>(m_DatabaseName);
 			} else {
 				Destroy(gameObject);
 			}

@@ -57,7 +57,7 @@ namespace Interface {
             m_HeaderArenaPoints.text = DataManager.Instance.gameDatabase.GetMinPointsOfSector((SectorType)m_ArenaId)+"+";
 
 
-            // EARTH hides the points and rank icon, and every other sector shows them.
+            // Sector1 hides the points and rank icon, and every other sector shows them.
             if (m_ArenaId == (int)SectorType.Sector1) {
                 m_HeaderArenaPoints.gameObject.SetActive(false);
                 m_HeaderRankIcon.gameObject.SetActive(false);

@@ -87,12 +87,6 @@ namespace Interface
         public void ClaimBtnClicked()
         {
             MenuManager.instance.CameraArtifact();
-            if (!TodayRewardAvailable())
-            {
-                AudioController.Play("errorBeep");
-                MenuManager.instance.ShowWarningMessage(Language.Get("DAILY_REWARD_NOT_READY"), 2f);
-                return;
-            }
             AudioController.Play("soundbeep");
 
             DailyReward reward = PlayerManager.Instance.dailyRewards[PlayerManager.Instance.dailyRewardDay];

@@ -95,12 +95,6 @@ namespace Interface
         public void StartOpeningBtnClicked()
         {
             MenuManager.instance.CameraArtifact();
-            if (PlayerManager.Instance.processingSlot != -1)
-            {
-                AudioController.Play("errorBeep");
-                MenuManager.instance.ShowWarningMessage(Language.Get("CRATE_ALREADY_OPENING"), 2f);
-                return;
-            }
             AudioController.Play("soundbeep");
             PlayerManager.Instance.OpenningCrateAtSlot(m_Crate.crateSlot);
             CloseAndRefreshSlots();

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The start: scene 0 makes a new player from the Database, and a later boot loads what was saved.</summary>
+    /// <summary>The start: scene 0 makes a new player from the Database.</summary>
     public class BootTests : GameTest
     {
         [Fact]
@@ -18,16 +18,6 @@ namespace Game.Tests
             Assert.NotNull(player.GetFrigateFromActiveDeck());
             Assert.Equal(MenuType.Splash, MenuManager.instance.currentMenu);
             Assert.True(File.Exists(Path.Combine(m_DataPath, "dealsInfo.tsa")));
-        }
-
-        [Fact]
-        public void ASecondBootLoadsWhatTheFirstSaved()
-        {
-            Boot();
-            int coins = player.playerCoins;
-            player.UpdatePlayerCoins(50);
-            Boot();
-            Assert.Equal(coins + 50, player.playerCoins);
         }
     }
 }

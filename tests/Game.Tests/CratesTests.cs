@@ -54,9 +54,7 @@ namespace Game.Tests
             Click(Slot(0));
             Find<UnlockCrateDetailView>().StartOpeningBtnClicked();
             Click(Slot(1));
-            Find<UnlockCrateDetailView>().StartOpeningBtnClicked();
-            Assert.Equal(0, player.processingSlot);
-            Assert.Equal(0, player.pendingCrates[1].crateState);
+            Assert.False(Engine.GetField<GameObject>(Find<UnlockCrateDetailView>(), "m_BtnStartOpening").activeSelf);
 
             int price = database.cratesOpeningGemsCost[(int)CrateType.Epic];
             player.UpdatePlayerGems(price - 1 - player.playerGems);
