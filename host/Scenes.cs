@@ -131,10 +131,20 @@ namespace Host
             Engine.SetField(gameManager, "m_EnemyStars", Stars(PlayerType.Cpu));
             Engine.SetField(gameManager, "m_BRHumanStars", Sized(Root<StarFxController>("Human Result Stars"), 3));
             Engine.SetField(gameManager, "m_BRCpuStars", Sized(Root<StarFxController>("Cpu Result Stars"), 3));
-            Root<BattleManager>();
+            // The card views' manager wakes first: BattleManager's Awake fills the hand through it.
+            Engine.SetField(Sized(Root<CardViewManager>(), 4), "m_TimeLeftThreshold", 0.1f);
+            Engine.SetField(Root<BattleManager>(), "m_CardViews", Hand(4));
+            Sized(Root<NarrativeMessage>(), 4);
+            Sized(Root<SpriteAnimation>(), 2);
+            Sized(Root<HandAnimator>(), 4);
+            Root<InGameMenuBtn>();
+            Root<TauntMenuButton>();
             GameArea area = Root<GameArea>();
             Engine.SetField(area, "m_PlayerTauntMessage", Root<TauntMessageView>("Player Taunt"));
             Engine.SetField(area, "m_CpuTauntMessage", Root<TauntMessageView>("Cpu Taunt"));
+            AreaRender areaRender = Sized(Root<AreaRender>(), 3);
+            areaRender.gameObject.SetActive(false);
+            Engine.SetField(area, "m_AreaRenderPrefab", areaRender);
             Engine.SetField(area, "m_ReferenceResolution", new Vector2(Screen.width, Screen.height));
             Engine.SetField(area, "m_Lanes", 3);
             Engine.SetField(area, "m_FieldAmount", 0.8f);
@@ -144,8 +154,26 @@ namespace Host
             Engine.SetField(area, "m_NoDeployThreshold", 0.05f);
             Root<CpuController>();
             Root<GameCamera>();
-            Engine.SetField(Root<CardViewManager>(), "m_TimeLeftThreshold", 0.1f);
             Root<InGameNetworkManager>();
+        }
+
+        /// <summary>
+        /// The hand: a card view per card of a deck along the bottom of the screen, each dropping its card on the field's
+        /// part of the screen (the field's share of the height, as GameArea's m_FieldAmount).
+        /// </summary>
+        static List<CardView> Hand(int count)
+        {
+            RectTransform field = Root<RectTransform>("Card Drop Area");
+            field.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
+            field.sizeDelta = new Vector2(Screen.width, Screen.height * 0.8f);
+            List<CardView> hand = new List<CardView>(Views<CardView>(count));
+            for (int i = 0; i < count; i++)
+            {
+                hand[i].gameObject.AddComponent<Drag>();
+                hand[i].transform.position = new Vector3(Screen.width * (i + 0.5f) / count, Screen.height * 0.05f, 0f);
+                Engine.SetField(hand[i], "m_GameArea", field);
+            }
+            return hand;
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace Game
 	/// <summary>
 	/// Opponent of a story mission. The mission's story avatar is the enemy commander; act n is
 	/// fought at sector n (the last sector past it): a frigate of the commander's faction open
-	/// there, four cards levelled for the sector and the sector's AI.
+	/// there, four cards levelled for the sector and the sector's AI; a tutorial battle takes its training AI.
 	/// </summary>
 	public class ActMissionData
 	{
@@ -50,7 +50,7 @@ namespace Game
 			foreach (Card card in m_Deck.cards)
 				card.ForceLevel(database.GetLvlAccordingSector(sector, card.definition.rarity, progress));
 			m_EnemyFrigateLvl = Mathf.Max(0, database.GetLvlFrigateAccordingSector(sector, RarityType.Common));
-			m_CpuIA = database.sectors[sector].behaviourData;
+			m_CpuIA = PlayerManager.Instance.inTutorial && missionId < database.trainingIA.Count ? database.trainingIA[missionId] : database.sectors[sector].behaviourData;
 		}
 
 		public int actId { get { return m_ActId; } }

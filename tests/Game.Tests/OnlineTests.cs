@@ -47,6 +47,13 @@ namespace Game.Tests
             string rival = Engine.GetField<Text>(Find<GameManager>(), "m_CpuName").text;
             Assert.Contains(rival, Enumerable.Range(0, 48).Select(i => Utils.GetFakePlayerName(i, player.campaignSector)));
             Assert.Equal(1, PlayerPrefs.GetInt("PlayingOnlineGame"));
+
+            // Run to its end, the battle logs no fault and the menu shows its result.
+            for (int second = 0; second < 300 && SceneManager.GetActiveScene().name == "Game"; second++)
+                Engine.RunSeconds(1f);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+            Assert.Contains(MenuManager.instance.currentMenu, new[] { MenuType.BattleResultWin, MenuType.BattleResultDraw, MenuType.BattleResultDefeat });
+            Assert.DoesNotContain(Engine.log, line => line.StartsWith("[Exception]"));
         }
 
         [Fact]

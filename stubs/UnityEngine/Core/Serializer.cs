@@ -103,7 +103,7 @@ namespace UnityEngine
                     if (ft == typeof(string)) v = "";
                     else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (IsList(ft)) v = Activator.CreateInstance(ft);
-                    else if (IsUserSerializable(ft) && depth < 8) v = New(ft);
+                    else if ((IsUserSerializable(ft) && depth < 8) || ft == typeof(AnimationCurve) || ft == typeof(Gradient)) v = New(ft);
                     else continue;
                     f.SetValue(obj, v);
                 }
