@@ -98,6 +98,7 @@ namespace Host
             Engine.SetField(shop, "m_InAppProducts", Views<InAppView>(14));
             Engine.SetField(shop, "m_ArenaLimitedCrates", Array.ConvertAll(Views<LimitedCrateOffer>(7), offer => Sized(offer, 3)));
             Engine.SetField(Root<CratesSectionView>(), "m_CrateSlots", Views<SlotCrateView>(4));
+            Root<CratesTutorial>().gameObject.SetActive(false);
             Engine.GetField<UnityEngine.UI.Toggle[]>(Sized(Root<CollectionViewManager>(), 5), "m_Toggles")[0].isOn = true;
             Sized(Root<FieldCardsCollectionFilteredView>(), 17);
             Sized(Root<FrigateCardsCollectionView>(), 6);
