@@ -84,6 +84,7 @@ namespace Host
                     field.SetValue(menu, Root<CanvasGroup>(field.Name).gameObject);
             Engine.SetField(Sized(Root<ModeSelectionView>(), 3), "m_CacheTips", new List<string> { "TIP_1" });
             Engine.SetField(Sized(Root<ActsViewManager>(), 10), "m_StoryActs", new List<ActView>(Views<ActView>(5)));
+            Engine.SetField(Root<ActMissionsView>(), "m_Missions", Views<MissionReducedView>(10));
             MissionViewManager preview = Sized(Root<MissionViewManager>(), 4);
             foreach (FieldCardReducedView card in Engine.GetField<FieldCardReducedView[]>(preview, "m_PlayerFieldCards"))
             {

@@ -3,6 +3,7 @@ using Data;
 using Interface;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -11,23 +12,41 @@ namespace Game.Tests
     public class CampaignTests : GameTest
     {
         [Fact]
-        public void AnActsOpenMissionStartsItsBattle()
+        public void AnActListsItsMissionsAndTheFrontierOneStartsItsBattle()
         {
             Boot();
+            FinishTutorial();
             Find<ModeSelectionView>().CampaignBtnClicked();
             // The five act views show acts 4..0; only the player's act is open.
             List<ActView> acts = Engine.GetField<List<ActView>>(Find<ActsViewManager>(), "m_StoryActs");
             Assert.False(Engine.GetField<GameObject>(acts[4], "m_LockedMask").activeSelf);
             Assert.True(Engine.GetField<GameObject>(acts[3], "m_LockedMask").activeSelf);
 
+            // The won missions and the frontier are open, the rest locked.
             acts[4].ActPressed();
+            ActMissionsView list = Find<ActMissionsView>();
+            MissionReducedView[] missions = Engine.GetField<MissionReducedView[]>(list, "m_Missions");
+            Assert.Equal(database.storyActs[0].actMissions.Count, missions.Length);
+            int frontier = player.maxUnlockedMission;
+            for (int i = 0; i < missions.Length; i++)
+            {
+                Assert.True(missions[i].gameObject.activeSelf);
+                Assert.Equal((i + 1).ToString("00"), Engine.GetField<Text>(missions[i], "m_LblMissionNumber").text);
+                Assert.Equal(i > frontier, Engine.GetField<GameObject>(missions[i], "m_BlockedMask").activeSelf);
+                Assert.Equal(i == frontier, Engine.GetField<GameObject>(missions[i], "m_AnimatedArrow").activeSelf);
+            }
+
+            Engine.RunSeconds(3);
+            Assert.DoesNotContain(Engine.log, line => line.StartsWith("[Exception]"));
+
+            list.MissionPressed(frontier);
             MissionDetailedView mission = Find<MissionDetailedView>();
             Assert.True(Engine.GetField<GameObject>(mission, "m_BattleBtn").activeSelf);
             mission.BattleBtnClicked();
             Engine.RunFrames(1);
 
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
-            Assert.Equal((0, 0), (player.activeActMission.actId, player.activeActMission.missionId));
+            Assert.Equal((0, frontier), (player.activeActMission.actId, player.activeActMission.missionId));
             Assert.Equal(GameMode.OfflineCampaign, player.gameMode);
             Assert.True(player.playingCampaign);
             Assert.Contains(Engine.log, line => line.StartsWith("[FB] LogAppEvent OFFLINE_BATTLE"));
