@@ -1,3 +1,4 @@
+using System.Linq;
 using Data;
 using Interface;
 using UnityEngine;
@@ -29,7 +30,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AClosedEventOpensWithACapsuleAnOpenOneShowsItsPreviewAndAnOverdueOneCloses()
+        public void AClosedEventOpensWithACapsuleAnOpenOneShowsItsOpponentAcrossARelaunchAndAnOverdueOneCloses()
         {
             Boot();
             GameEventViewManager events = Find<GameEventViewManager>();
@@ -45,10 +46,19 @@ namespace Game.Tests
             Assert.Same(player.gameEvents[1], player.activeEvent);
             Assert.True(player.PlayingHardEvent());
             AssertBattleButtonStartsNothing();
+            int frigate = MenuManager.instance.enemyFrigateData.frigateId;
+            int[] cards = DataManager.Instance.enemyDeck.cards.Select(card => card.id).ToArray();
 
-            // An event whose time ran out is closed again and its timer moved into the future.
+            // After a relaunch the open event shows the same opponent.
             Boot();
             Assert.False(player.gameEvents[1].eventClose);
+            Find<GameEventViewManager>().GameEventClicked(1);
+            Assert.Equal(MenuType.EventPreview, MenuManager.instance.currentMenu);
+            Assert.Equal(frigate, MenuManager.instance.enemyFrigateData.frigateId);
+            Assert.Equal(cards, DataManager.Instance.enemyDeck.cards.Select(card => card.id));
+            AssertBattleButtonStartsNothing();
+
+            // An event whose time ran out is closed again and its timer moved into the future.
             PlayerPrefs.SetString("event1Timer", UnbiasedTime.Instance.Now().AddSeconds(-1).ToBinary().ToString());
             Engine.RunFrames(1);
             Assert.True(player.gameEvents[1].eventClose);

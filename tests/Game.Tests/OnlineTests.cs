@@ -113,7 +113,7 @@ namespace Game.Tests
             Engine.RunFrames(2);
         }
 
-        /// <summary>Seed 3 draws above one half at the EventSelection check, seed 1 at or below it.</summary>
+        /// <summary>Seed 3 draws above one half at the EventSelection check, seed 2 at or below it.</summary>
         [Fact]
         public void RageQuitCostsThirtyTrophiesWhenThePopUpShowsAtTheNextStart()
         {
@@ -122,7 +122,7 @@ namespace Game.Tests
             Assert.Equal(100, player.campaignPoints);
             Assert.False(player.rageQuit);
 
-            RelaunchAfterLeavingABattle(1);
+            RelaunchAfterLeavingABattle(2);
             Assert.True(Logged("[GA] LogScreen RageQuitPopUp"));
             Assert.False(PlayerPrefs.HasKey("PlayingOnlineGame"));
             Find<RageQuitPopUpView>().CloseRageQuitPopUp();

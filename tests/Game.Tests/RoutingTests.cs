@@ -29,7 +29,7 @@ namespace Game.Tests
         [Fact]
         public void FirstRunDrawsTheTutorialTestOnceAndStartsTheFirstMission()
         {
-            TapSplash(4);
+            TapSplash(5);
             AssertFirstMissionLoaded();
             Assert.Equal(1, PlayerPrefs.GetInt("ForcedTutorial"));
             Assert.Equal(0, PlayerPrefs.GetInt("TutorialSkipped"));
@@ -48,7 +48,7 @@ namespace Game.Tests
         [Fact]
         public void ASkippedTutorialKeepsTheDefaultNameAndStartsTheSameMission()
         {
-            TapSplash(1);
+            TapSplash(2);
             AssertFirstMissionLoaded();
             Assert.True(player.skipTutorial);
             Assert.Equal(1, PlayerPrefs.GetInt("TutorialSkipped"));
