@@ -8,26 +8,27 @@ namespace Game.Tests
     /// <summary>J30 exit through the exit pop-up; J31 the developer hooks on MenuManager.</summary>
     public class ExitAndCheatsTests : GameTest
     {
-        [Fact]
-        public void ConfirmingTheExitPopUpQuitsTheApp()
+        static ExitPopUpView PressBack()
         {
-            Boot();
-            MenuManager.instance.ShowExitPopUp();
-            Find<ExitPopUpView>().ExitApp();
-            Engine.RunFrames(1);
-            Assert.True(Application.quitRequested);
-            Assert.Contains("[GA] LogEvent ExitPopUpView ExitBtnConfirmed Splash 0", Engine.log);
+            Engine.ReleaseKey(KeyCode.Escape);
+            return Find<ExitPopUpView>();
         }
 
         [Fact]
-        public void DecliningTheExitPopUpKeepsTheAppRunning()
+        public void TheBackKeyAtTheEventMenuAsksAndNoKeepsTheAppRunningWhileExitQuits()
         {
             Boot();
-            MenuManager.instance.ShowExitPopUp();
-            Find<ExitPopUpView>().DisableExitPopUp();
+            MenuManager.instance.ShowEventMenu();
+            Engine.RunFrames(1);
+            PressBack().DisableExitPopUp();
             Engine.RunSeconds(1);
             Assert.False(Application.quitRequested);
             Assert.Null(Find<ExitPopUpView>());
+
+            PressBack().ExitApp();
+            Engine.RunFrames(1);
+            Assert.True(Application.quitRequested);
+            Assert.Contains("[GA] LogEvent ExitPopUpView ExitBtnConfirmed EventSelection 0", Engine.log);
         }
 
         [Fact]

@@ -80,6 +80,13 @@ namespace UnityEngine
                 if (!mb.m_Destroyed && mb.m_Awoken && mb.gameObject.activeInHierarchy) CallMagic(mb, "OnApplicationPause", paused);
         }
 
+        /// <summary>Releases a key (the Android back button is Escape): Input.GetKeyUp answers true for it during one frame.</summary>
+        public static void ReleaseKey(KeyCode key)
+        {
+            Input.s_KeyUp = key;
+            try { Step(); } finally { Input.s_KeyUp = null; }
+        }
+
         public static void Step()
         {
             Time.s_FrameCount++;

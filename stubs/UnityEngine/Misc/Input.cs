@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input and KeyCode: no keyboard, touch or motion device, so no key is ever pressed.
+// Stand-in for UnityEngine.Input and KeyCode: no keyboard, touch or motion device; a key is only released for a frame
+// by Engine.ReleaseKey.
 namespace UnityEngine
 {
     public enum KeyCode
@@ -12,11 +13,13 @@ namespace UnityEngine
 
     public static class Input
     {
+        internal static KeyCode? s_KeyUp;
+
         public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 acceleration { get { return Vector3.zero; } }
 
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyDown(string name) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return s_KeyUp == key; }
     }
 }
