@@ -12,7 +12,8 @@ namespace Host
         public static int Main(string[] args)
         {
             float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 5f;
-            Scenes.Boot(Application.persistentDataPath);
+            // Unity seeds Random differently on each launch: from the clock.
+            Scenes.Boot(Application.persistentDataPath, unchecked((int)DateTime.Now.Ticks));
             Engine.RunSeconds(seconds);
             return 0;
         }
