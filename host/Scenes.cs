@@ -84,6 +84,7 @@ namespace Host
                     field.SetValue(menu, Root<CanvasGroup>(field.Name).gameObject);
             Engine.SetField(Sized(Root<ModeSelectionView>(), 3), "m_CacheTips", new List<string> { "TIP_1" });
             Engine.SetField(Sized(Root<ActsViewManager>(), 10), "m_StoryActs", new List<ActView>(Views<ActView>(5)));
+            Engine.SetField(Root<ActMissionsView>(), "m_Missions", Views<MissionReducedView>(10));
             MissionViewManager preview = Sized(Root<MissionViewManager>(), 4);
             foreach (FieldCardReducedView card in Engine.GetField<FieldCardReducedView[]>(preview, "m_PlayerFieldCards"))
             {
@@ -98,6 +99,7 @@ namespace Host
             Engine.SetField(shop, "m_InAppProducts", Views<InAppView>(14));
             Engine.SetField(shop, "m_ArenaLimitedCrates", Array.ConvertAll(Views<LimitedCrateOffer>(7), offer => Sized(offer, 3)));
             Engine.SetField(Root<CratesSectionView>(), "m_CrateSlots", Views<SlotCrateView>(4));
+            Root<CratesTutorial>().gameObject.SetActive(false);
             Engine.GetField<UnityEngine.UI.Toggle[]>(Sized(Root<CollectionViewManager>(), 5), "m_Toggles")[0].isOn = true;
             Sized(Root<FieldCardsCollectionFilteredView>(), 17);
             Sized(Root<FrigateCardsCollectionView>(), 6);
