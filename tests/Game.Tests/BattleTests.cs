@@ -110,7 +110,7 @@ namespace Game.Tests
         [Fact]
         public void ANewPlayerWhoKeepsTheTutorialIsTalkedThroughTheFirstMissionAndWinsItWithTheCardItPointsAt()
         {
-            Boot(4);
+            Boot(5);
             Find<SplashView>().SplashImageClicked();
             Engine.RunSeconds(8);
             Assert.False(player.skipTutorial);
@@ -134,7 +134,7 @@ namespace Game.Tests
             TapThrough(Find<BattleResultAndRewardView>());
 
             // The next launch's splash no longer sends the player back to the first mission.
-            Boot(4);
+            Boot(5);
             Find<SplashView>().SplashImageClicked();
             Engine.RunFrames(2);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
