@@ -86,7 +86,7 @@ namespace Game.Tests
                 (playerStars, cpuStars) = (Stars("m_CurrentGamePlayerStars"), Stars("m_CurrentGameEnemyStars"));
             }
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-            Assert.DoesNotContain(Engine.log, line => line.StartsWith("[Exception]"));
+            Assert.False(Logged("[Exception]"));
             return (deploys, cpuUnits, playerStars, cpuStars);
         }
 

@@ -37,7 +37,7 @@ namespace Game.Tests
             }
 
             Engine.RunSeconds(3);
-            Assert.DoesNotContain(Engine.log, line => line.StartsWith("[Exception]"));
+            Assert.False(Logged("[Exception]"));
 
             list.MissionPressed(frontier);
             MissionDetailedView mission = Find<MissionDetailedView>();

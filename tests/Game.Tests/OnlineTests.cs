@@ -53,7 +53,7 @@ namespace Game.Tests
                 Engine.RunSeconds(1f);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
             Assert.Contains(MenuManager.instance.currentMenu, new[] { MenuType.BattleResultWin, MenuType.BattleResultDraw, MenuType.BattleResultDefeat });
-            Assert.DoesNotContain(Engine.log, line => line.StartsWith("[Exception]"));
+            Assert.False(Logged("[Exception]"));
         }
 
         [Fact]
