@@ -82,6 +82,9 @@ namespace Host
             foreach (FieldInfo field in typeof(MenuManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
                 if (field.Name.EndsWith("ToAnim"))
                     field.SetValue(menu, Root<CanvasGroup>(field.Name).gameObject);
+                // The pop-ups it shows through ShowBg stay off until shown.
+                else if (field.Name.EndsWith("PopUp", StringComparison.OrdinalIgnoreCase) && typeof(Component).IsAssignableFrom(field.FieldType))
+                    new GameObject(field.FieldType.Name).AddComponent(field.FieldType).gameObject.SetActive(false);
             Engine.SetField(Sized(Root<ModeSelectionView>(), 3), "m_CacheTips", new List<string> { "TIP_1" });
             Engine.SetField(Sized(Root<ActsViewManager>(), 10), "m_StoryActs", new List<ActView>(Views<ActView>(5)));
             Engine.SetField(Root<ActMissionsView>(), "m_Missions", Views<MissionReducedView>(10));

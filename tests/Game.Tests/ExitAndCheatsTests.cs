@@ -20,8 +20,11 @@ namespace Game.Tests
             Boot();
             MenuManager.instance.ShowEventMenu();
             Engine.RunFrames(1);
-            PressBack().DisableExitPopUp();
+            ExitPopUpView exit = PressBack();
+            Assert.True(MenuManager.instance.showingModalPopUp);
+            exit.DisableExitPopUp();
             Engine.RunSeconds(1);
+            Assert.False(MenuManager.instance.showingModalPopUp);
             Assert.False(Application.quitRequested);
             Assert.Null(Find<ExitPopUpView>());
 

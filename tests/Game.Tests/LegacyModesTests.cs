@@ -21,6 +21,7 @@ namespace Game.Tests
         public void TheTrainingPreviewShowsTheCampaignOpponentAndStartsNoBattle()
         {
             Boot();
+            MenuManager.instance.ShowTrainningPopUp();
             Find<TrainningPopUpView>().GoToTrainningMode();
             Assert.Equal(MenuType.TrainingPreview, MenuManager.instance.currentMenu);
             Assert.True(player.trainingBattle);
