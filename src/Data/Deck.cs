@@ -91,7 +91,7 @@ namespace Data {
         /// </summary>
         public void UpdateCooldown(int type, float amount) {
             foreach(var card in m_Cards) {
-                if(type == -2 || card.definition.GetProperty("type").intValue == type) {
+                if(type == -2 || card.definition.GetProperty("type")?.intValue == type) {
                     card.UpdateCooldown(amount);
                 }
             }
