@@ -445,10 +445,13 @@ namespace Data {
                 }
             }
 
-            // Falls back to unlocked commons. Because that call uses the same rule, it recurses
-            // without end when no unlocked common qualifies.
+            // Falls back to unlocked commons, unless this call already searched them; returns
+            // null when no unlocked common qualifies.
             if(resultCard == null) {
-                resultCard = ExtractCardWithLessUnits(GetUnlockedCardsInCollection(), RarityType.Common);
+                List<Card> unlockedCards = GetUnlockedCardsInCollection();
+                if(rarity != RarityType.Common || !unlockedCards.SequenceEqual(filteredCards)) {
+                    resultCard = ExtractCardWithLessUnits(unlockedCards, RarityType.Common);
+                }
             }
 
             return resultCard;
