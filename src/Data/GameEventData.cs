@@ -254,6 +254,7 @@ namespace Data
                     m_NextBattleId = 0;
                     Utils.Shuffle(m_StagesOrder);
                 }
+                m_StageToBattle = DataManager.Instance.gameDatabase.GetStageDefinition(m_StagesOrder[m_NextBattleId]);
             }
             UpdateEnemyInfo();
 		}
