@@ -35,7 +35,7 @@ namespace Data {
             {
                 return (positionCasted * 2) - 1;
             }
-            return (int)(currentRealPosition * 2f - 1f);
+            return positionCasted * 2;
         }
         #endregion
 
