@@ -419,7 +419,7 @@ namespace Game
       }
 
       InstantiateFX(m_FxBegin, m_SoundBegin);
-      foreach (var entity in m_Entities)
+      foreach (var entity in m_EntitiesIn.Concat(m_Entities))
       {
         Events.ModifierBegin(this, entity);
       }
@@ -559,11 +559,21 @@ namespace Game
         }
       }
 
-      foreach (var staying in stayResult)
+      for (int i = 0; i < stayResult.Count; i++)
       {
+        var staying = stayResult[i];
         if (enterResult.Remove(staying))
         {
           exitResult.Remove(staying);
+        }
+        else
+        {
+          if (!exitResult.Contains(staying))
+          {
+            exitResult.Add(staying);
+          }
+          stayResult.RemoveAt(i);
+          --i;
         }
       }
 
