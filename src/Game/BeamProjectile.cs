@@ -80,7 +80,7 @@ namespace Game
       }
 
       // The end effect exists only when there is a receiver and an end prefab. ShootBeamInDir and
-      // DestroyBeam use the start and end effects without checking.
+      // DestroyBeam check that the start and end effects exist before using them.
       if (m_Receiver && m_BeamEndPrefab)
       {
         m_BeamEnd = Instantiate(m_BeamEndPrefab, GetImpactPosition(), m_Receiver.transform.rotation);
@@ -125,9 +125,18 @@ namespace Game
 
     void DestroyBeam()
     {
-      Destroy(m_Beam.gameObject);
-      Destroy(m_BeamStart.gameObject);
-      Destroy(m_BeamEnd.gameObject);
+      if (m_Beam)
+      {
+        Destroy(m_Beam.gameObject);
+      }
+      if (m_BeamStart)
+      {
+        Destroy(m_BeamStart.gameObject);
+      }
+      if (m_BeamEnd)
+      {
+        Destroy(m_BeamEnd.gameObject);
+      }
       Destroy(gameObject);
     }
 
@@ -135,15 +144,32 @@ namespace Game
     void ShootBeamInDir(Vector3 start, Vector3 end)
     {
       
+      if (!m_Line)
+      {
+        return;
+      }
+
       m_Line.positionCount = 2;
       m_Line.SetPosition(0, start);
 
-      m_BeamStart.transform.position = start;
-      m_BeamEnd.transform.position = end;
+      if (m_BeamStart)
+      {
+        m_BeamStart.transform.position = start;
+      }
+      if (m_BeamEnd)
+      {
+        m_BeamEnd.transform.position = end;
+      }
       m_Line.SetPosition(1, end);
 
-      m_BeamStart.transform.LookAt(m_BeamEnd.transform.position);
-      m_BeamEnd.transform.LookAt(m_BeamStart.transform.position);
+      if (m_BeamStart)
+      {
+        m_BeamStart.transform.LookAt(end);
+      }
+      if (m_BeamEnd)
+      {
+        m_BeamEnd.transform.LookAt(start);
+      }
 
       float distance = Vector3.Distance(start, end);
       if (m_BodyBeamsMaterials != null && m_BodyBeamsMaterials.Length > 0)
