@@ -42,8 +42,8 @@ namespace Game
         void Awake()
         {
             // This local pose is where ChangeMode tweens the camera back to for the side view.
-            m_StartPos = transform.localPosition;
-            m_StartRot = transform.localRotation;
+            m_StartPos = m_Camera.transform.localPosition;
+            m_StartRot = m_Camera.transform.localRotation;
             if (m_Model) m_Floating = m_Model.GetComponent<FloatingBehaviour>();
             if (m_Floating) m_Floating.noTop = m_NoTop;
 		}
