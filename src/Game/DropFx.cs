@@ -40,13 +40,13 @@ namespace Game
             if (data.time == 0)
             {
                 m_Delay = senderDef.GetProperty("area_delay").floatValue;
-                m_Delay += udef.GetAttribute("area_delay") * m_Entity.level;
+                m_Delay += udef.GetAttribute("area_delay") * data.sender.level;
 
                 if(senderDef.GetProperty("area_times") != null) m_Times = senderDef.GetProperty("area_times").intValue;
                 if (senderDef.GetProperty("area_rate") != null)
                 {
                     m_Rate = senderDef.GetProperty("area_rate").floatValue;
-                    m_Rate += udef.GetAttribute("area_rate") * m_Entity.level;
+                    m_Rate += udef.GetAttribute("area_rate") * data.sender.level;
                 }
 
                 // The travel time is what is left of the delay after the m_Attack wait, so each
