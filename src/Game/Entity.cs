@@ -164,7 +164,7 @@ namespace Game
             Vector3 position = m ? m.transform.position : transform.position;
             Instantiate(particle, position, Quaternion.identity);
 
-            Events.SpawnEntity(player, morphProvider, level, model.transform.position, model.transform.rotation);
+            Events.SpawnEntity(player, morphProvider, level, position, m ? m.transform.rotation : transform.rotation);
             Events.Despawn(this);
         }
     }
