@@ -137,11 +137,13 @@ namespace Game
         void IDespawn.OnDespawn(DespawnEventData data)
         {
             if (m_Enemy) Events.UnsetTarget(this, m_Enemy);
+            m_Enemy = null;
         }
 
         void IDie.OnDead()
         {
             if (m_Enemy) Events.UnsetTarget(this, m_Enemy);
+            m_Enemy = null;
         }
 
         /// <summary>
