@@ -38,7 +38,7 @@ namespace Game
             // Places the effect half a unit toward this player's own side of the field.
             direction *= -0.5f;
 
-            ProjectileFx instance = Instantiate(fx, position + new Vector3(0, m_Entity.model.transform.position.y, direction), fx.transform.rotation) as ProjectileFx;
+            ProjectileFx instance = Instantiate(fx, position + new Vector3(0, position.y, direction), fx.transform.rotation) as ProjectileFx;
 
             // Particles are recoloured for the player only when a model exists.
             if (model) instance.UpdateParticles(m_Entity.player);
