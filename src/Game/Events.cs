@@ -50,8 +50,8 @@ namespace Game
       {
         // Position and rotation were set while the object had no parent, so they are a world pose;
         // passing true to SetParent keeps that world pose, and the local values become whatever
-        // puts it there under the parent. A pivot's localPosition is therefore applied as world
-        // coordinates.
+        // puts it there under the parent. SpawnEntities therefore converts pivot poses to world
+        // space before calling here.
         tr.SetParent (parent, true);
       }
 
@@ -90,7 +90,10 @@ namespace Game
 
       foreach (var pivot in pivots)
       {
-        var obj = Spawn (player, provider, level, entity, parent, pivot.localPosition, pivot.localRotation);
+        var position = parent ? parent.TransformPoint (pivot.localPosition) : pivot.localPosition;
+        var rotation = parent ? parent.rotation * pivot.localRotation : pivot.localRotation;
+
+        var obj = Spawn (player, provider, level, entity, parent, position, rotation);
 
         result.Add (obj);
       }
@@ -828,7 +831,9 @@ namespace Game
 
     public static void DespawnFx(GameObject fx, Entity sender, Entity target)
     {   
-      ExecuteEvents.Execute<IFxDespawn> (fx, null, s_FxDespawn);
+      var eventData = new FxDespawnEventData ();
+
+      ExecuteEvents.Execute<IFxDespawn> (fx, eventData, s_FxDespawn);
     }
 
     /// <summary>
