@@ -2101,9 +2101,13 @@ namespace Game {
                     m_ShowingNarrative = true;
                     break;
                     default:
-                    // Leaving the flag false makes this branch run again every frame, so missions
-                    // above 3 never show narration.
-                    m_ShowingNarrative = false;
+                    // Missions above 3 show no narration: the deck is shown and the flag is set so
+                    // that control is granted below.
+                    m_Narrative.gameObject.SetActive(false);
+                    ShowCards(1f, 0.25f, -1);
+                    ShowEnemyPanel(1f, 0.25f);
+                    m_ShowingDeck = true;
+                    m_ShowingNarrative = true;
                     break;
                 }
             }
