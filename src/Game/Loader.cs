@@ -195,7 +195,7 @@ namespace Game
 
                 if (BattleManager.tutorial)
                 {
-                    int stage = BattleManager.stage;
+                    int stage = BattleManager.tutorialStage;
                     // Keys and shown numbers are 1-based: stage 0 shows "MISSION 1" and looks up
                     // "MISSION_1".
                     string missionTitle = "TUTORIAL_MISSION_" + (stage + 1);
