@@ -2607,6 +2607,7 @@ namespace Game{
 					int basePrice = m_Database.GetCardBasePrice(card.definition.rarity);
 					int unitsToBuy = UnityEngine.Random.Range(2,10);
 
+					multiplier = 1f;
 					if(card.unitsForLvlUp == 0){
 						multiplier = m_Database.newCardMultiplier;
 					}
