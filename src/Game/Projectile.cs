@@ -110,7 +110,7 @@ namespace Game
 
         protected Vector3 GetImpactPosition()
         {
-            var shielded = ImpactsShield();
+            var shielded = m_Receiver && ImpactsShield();
 
             if(!m_Receiver || !m_Sender)
             {
@@ -157,7 +157,7 @@ namespace Game
             PlaySound(sound);
 
             if(m_Sender) Events.ProjectileHits(m_Sender, this, m_Receiver, m_Damage);
-            Events.Damage(m_Sender.entity, m_Receiver.entity, m_Damage, m_WeaponType);
+            Events.Damage(m_Sender ? m_Sender.entity : null, m_Receiver.entity, m_Damage, m_WeaponType);
 
             if( m_Sender && m_Receiver.dead)
             {
