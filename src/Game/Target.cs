@@ -561,6 +561,7 @@ namespace Game
 					m_PersistentDamages.RemoveAt (i);
 					// Stepping back keeps the entry after the removed one from being skipped.
 					i --;
+					continue;
 				}
 
 				if (dmg.Tick (Time.deltaTime))
