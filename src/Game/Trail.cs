@@ -40,6 +40,11 @@ namespace Game
 			m_Speed = data.definition.GetProperty("speed").floatValue;
 
 			// Clearing makes a repeated spawn start from an empty list.
+			for (int i = 0; i < m_Trails.Count; i ++)
+			{
+				if (m_Trails[i] != null)
+					Destroy (m_Trails[i].gameObject);
+			}
 			m_Trails.Clear ();
 
 			TrailFx	trailWorldFx = Resources.Load<TrailFx> ("Trail");
