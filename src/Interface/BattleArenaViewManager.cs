@@ -414,8 +414,10 @@ namespace Interface
 			// freeCratesTime hours, up to 2. Example with 4 hours, expired 9 hours ago and 0
 			// crates: +1 gives 1 with the timer at -5h; +1 gives 2 with the timer at -1h; the loop
 			// stops at the cap.
-			if (m_FreeCrateTime.TotalSeconds < 0)
+			if (m_FreeCrateTime.TotalSeconds < 0 &&
+				PlayerManager.Instance.accumulatedCrates < 2)
 			{
+				DataManager.Instance.ResetFreeCrateTimer();
 				//Add active crates
 				PlayerManager.Instance.UpdateAccumulatedCrates(1);
 				_eventTime = _eventTime.AddHours(DataManager.Instance.gameDatabase.freeCratesTime);
