@@ -219,7 +219,7 @@ namespace Interface
 			DisableTweens();
 			Game.Frigate human = Core.PunSingleton<Game.GameArea>.instance.GetFrigate( Data.PlayerType.Human );
 
-			if( human.target.hp <= 0 )
+			if( human == null || human.target.hp <= 0 )
 			{
 				Core.PunSingleton<Game.GameManager>.instance.RestartGame();
 			}
