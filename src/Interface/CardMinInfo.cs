@@ -24,6 +24,7 @@ namespace Interface
 
         private Material m_RenderMaterial;
         private CardRenderer m_CardRenderer;
+        private RenderTexture m_RenderTexture;
 
         /// <summary>
         /// Copies the material so grayscale changes stay on this pop-up and leave others using the
@@ -64,9 +65,12 @@ namespace Interface
 			if(m_CardRenderer)
 				Destroy( ( m_CardRenderer ).gameObject );
             
-			// A new render texture each call; the previous one is only replaced on the RawImage.
+			// A new render texture each call; the previous one made here is destroyed first.
+			if(m_RenderTexture)
+				Destroy( m_RenderTexture );
 			RenderTexture renderTexture = new RenderTexture( 200, 160, 16, RenderTextureFormat.ARGB32 );
 			renderTexture.Create();
+			m_RenderTexture = renderTexture;
 
 			renderTexture.filterMode = FilterMode.Point;
 
