@@ -47,6 +47,7 @@ namespace Interface
         //tmp solution - gambiarra rapida
         private Material m_RenderMaterial;
         private CardRenderer m_CardRenderer;
+        private RenderTexture m_RenderTexture;
 
         //information to build popup dialog
         private int m_UpgradeCost;
@@ -162,7 +163,12 @@ namespace Interface
                 Destroy((m_CardRenderer).gameObject);
 
             // Square 160x160 preview, unlike the 200x160 detail render in the min-info pop-up.
+            if (m_RenderTexture)
+            {
+                Destroy(m_RenderTexture);
+            }
             RenderTexture renderTexture = new RenderTexture(160, 160, 16, RenderTextureFormat.ARGB32);
+            m_RenderTexture = renderTexture;
 
             renderTexture.Create();
 
