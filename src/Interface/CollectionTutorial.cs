@@ -87,7 +87,7 @@ namespace Interface{
 			// Create tweens
 			m_TweenIn = m_Group.ZKalphaTo(1, m_EaseInTime).setRecycleTween(false);
 			// Tweens are kept out of the pool so they can be reused with prepareForReuse.
-			// OnDisable recycles them.
+			// OnDestroy recycles them.
 			m_TweenOut = m_Group.ZKalphaTo(0, m_EaseOutTime).setRecycleTween(false);
 		}
 
@@ -257,8 +257,8 @@ namespace Interface{
 		// Update text to show once the player has clicked or after a timer
 		public void UpdateTextToShow(){
 
-			// The stop index moves forward with the page but never past the last stop. For
-			// example, with stops {2, 5} it stays on 5 once it reaches it.
+			// The stop index moves forward once the page passes the current stop, but never past
+			// the last stop. For example, with stops {2, 5} it stays on 5 once it reaches it.
 			if(m_CurrentTextId < m_NTexts - 1){
 
 				m_CurrentTextId ++;
@@ -267,7 +267,7 @@ namespace Interface{
 
 				// Update forced stop page if it exists
 				if(m_NForcedStops != -1){
-					if(m_CurrentStop < m_NForcedStops - 1){
+					if(m_CurrentStop < m_NForcedStops - 1 && m_CurrentTextId > m_ForceStopAtPage[m_CurrentStop]){
 						m_CurrentStop ++;
 					}
 				}				
@@ -341,6 +341,10 @@ namespace Interface{
 			if(m_TweenOut != null){
 				m_TweenOut.stop(true, false);
 			}
+
+        }
+
+        void OnDestroy(){
 
             // The tweens were created with recycling off, so they are returned to the pool here.
             m_TweenIn.recycleSelf();
