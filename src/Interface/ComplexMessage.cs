@@ -96,7 +96,7 @@ namespace Interface{
 			m_TweenOut.start();
 		}
 
-        // Remove tween data
+        // Stop tweens
         void OnDisable(){
         
             // Remove any tween, if any
@@ -107,6 +107,10 @@ namespace Interface{
 				m_TweenOut.stop(true, false);
 			}
 
+        }
+
+        // Remove tween data
+        void OnDestroy(){
             // The tweens were created with recycling off, so they are returned to the pool here.
             m_TweenIn.recycleSelf();
             m_TweenOut.recycleSelf();
