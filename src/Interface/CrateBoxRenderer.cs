@@ -71,7 +71,7 @@ namespace Interface
 
         void Awake()
         {
-            m_StartPos = transform.localPosition;
+            m_StartPos = m_Camera ? m_Camera.transform.localPosition : transform.localPosition;
             m_StartRot = transform.localRotation;
            
             if(m_Model)
