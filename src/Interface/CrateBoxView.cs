@@ -152,6 +152,10 @@ namespace Interface
             RenderTexture renderTexture = BattlePreviewManager.instance.GetCrateRender();
 
             m_Render.texture = renderTexture;
+            if (m_CardRenderer != null)
+            {
+                Destroy(m_CardRenderer.gameObject);
+            }
             m_CardRenderer = Instantiate(cardToShow.definition.LoadDetailRender());
                       
             // Each card gets its own spot, 20 units along x per id and 200 along z. Example: id 3
