@@ -112,14 +112,15 @@ namespace Interface
             DateTime target = DataManager.Instance.GetFreeCrateTimer();
 
             // When the stored timer has already passed, grant the crates that came due while the
-            // menu was closed. The first overdue period always adds one crate. Each further full
+            // menu was closed. The first overdue period adds one crate while below 2. Each further full
             // period adds one more, but only while the count is below the cap of 2. For example,
             // with freeCratesTime 4 h and the timer 5 h past at 0 crates, the first crate is
             // granted and the target becomes 1 h past. The loop then grants a second crate and
             // stops at 2, leaving the target 3 h ahead.
             m_FreeCrateTime = target - UnbiasedTime.Instance.Now();
-            if (m_FreeCrateTime.TotalSeconds < 0)
+            if (m_FreeCrateTime.TotalSeconds < 0 && PlayerManager.Instance.accumulatedCrates < 2)
             {
+                DataManager.Instance.ResetFreeCrateTimer();
                 PlayerManager.Instance.UpdateAccumulatedCrates(1);
                 target = target.AddHours(DataManager.Instance.gameDatabase.freeCratesTime);
                 m_FreeCrateTime = target - UnbiasedTime.Instance.Now();
@@ -570,10 +571,11 @@ namespace Interface
             // We retrieve the time remaining for the next free crate
             DateTime target = DataManager.Instance.GetFreeCrateTimer();
             m_FreeCrateTime = target - UnbiasedTime.Instance.Now();
-            // Same catch-up as in InitCratesView: the first overdue period adds one crate, and
+            // Same catch-up as in InitCratesView: the first overdue period adds one crate while below 2, and
             // further periods add one each while below 2.
-            if (m_FreeCrateTime.TotalSeconds < 0)
+            if (m_FreeCrateTime.TotalSeconds < 0 && PlayerManager.Instance.accumulatedCrates < 2)
             {
+                DataManager.Instance.ResetFreeCrateTimer();
                 PlayerManager.Instance.UpdateAccumulatedCrates(1);
                 target = target.AddHours(DataManager.Instance.gameDatabase.freeCratesTime);
                 m_FreeCrateTime = target - UnbiasedTime.Instance.Now();

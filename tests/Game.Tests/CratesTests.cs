@@ -113,6 +113,19 @@ namespace Game.Tests
             Skip(database.freeCratesTime * 3600 + 1);
             Assert.Equal(capsules, player.accumulatedCrates);
 
+            // Back on the crates tab with the timer run out at no capsules, under a period ago, one capsule is granted, not two.
+            for (int i = 0; i < capsules; i++)
+            {
+                Find<CratesSectionView>().OpenFreeCrate();
+                TapThroughRewards();
+            }
+            MenuManager.instance.ActiveTab(0);
+            MenuManager.instance.TabClicked(0);
+            Skip(database.freeCratesTime * 3600 + 600);
+            MenuManager.instance.ShowCratesMenu();
+            Engine.RunFrames(2);
+            Assert.Equal(1, player.accumulatedCrates);
+
             // The crown shipment: refused one win short; the stars past the last win are capped; then refused while it cools down.
             player.IncrementCrownVictories(database.winsToShipment - 1);
             Find<CratesSectionView>().CrownCrateClicked();
