@@ -345,8 +345,8 @@ namespace Interface
         }
 
         /// <summary>
-        /// Tweens are stopped before recycling so a running tween does not keep writing to the
-        /// group after it returns to the pool.
+        /// Tweens are stopped on disable so a running tween does not keep writing to the group;
+        /// they are recycled only when the panel is destroyed.
         /// </summary>
         private void OnDisable()
         {
@@ -358,6 +358,10 @@ namespace Interface
             {
                 m_TweenOut.stop(true, false);
             }
+        }
+
+        private void OnDestroy()
+        {
             m_TweenIn.recycleSelf();
             m_TweenOut.recycleSelf();
         }
