@@ -351,7 +351,7 @@ namespace Interface
                     else if (CheckVideoRewardStatus())
                     {
                         // m_ShowingAd stops a second tap from starting another ad while one is
-                        // showing. It is not cleared in HandleShowResult.
+                        // showing. It is cleared in HandleShowResult.
                         if (!m_ShowingAd)
                         {
                             AudioController.Play("soundbeep");
@@ -444,6 +444,7 @@ namespace Interface
         /// <param name="result">Result.</param>
         private void HandleShowResult(ShowResult result)
         {
+            m_ShowingAd = false;
             if (result == ShowResult.Finished)
             {
                 Debug.Log("Video completed - Offer a reward to the player");
