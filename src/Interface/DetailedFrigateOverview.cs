@@ -518,7 +518,7 @@ namespace Interface
                     float toSplit1Value = System.Convert.ToSingle(m_TurretDefinition.GetProperty(toSplit1).value);
                     float toSplit3Value = System.Convert.ToSingle(m_TurretDefinition.GetProperty(toSplit3).value);
 
-                    m_SpawnerStats[i].InitCompoundStats(m_UpgradeableTurretAttrib.attributes[upgradeIndex1], null, empiricalProperty, toSplit1Value, toSplit3Value, Game.PlayerManager.Instance.playerLvl, toSplit2, false);
+                    m_SpawnerStats[i].InitCompoundStats(upgradeIndex1 != -1 ? m_UpgradeableTurretAttrib.attributes[upgradeIndex1] : null, null, empiricalProperty, toSplit1Value, toSplit3Value, Game.PlayerManager.Instance.playerLvl, toSplit2, false);
                 }
                 else
                 {
