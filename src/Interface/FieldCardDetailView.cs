@@ -199,7 +199,8 @@ namespace Interface
                 float dmg = m_Definition.GetProperty("dmg").floatValue;
                 dmg += m_UpgradeableAttrib.GetAttribute("dmg") * m_Card.level;
                 float cadence = m_Definition.GetProperty("rate").floatValue;
-                // Rate is seconds per shot and the base value is used here. dmg 50 at rate 0.5
+                cadence += m_UpgradeableAttrib.GetAttribute("rate") * m_Card.level;
+                // Rate is seconds per shot and the upgraded value is used here. dmg 50 at rate 0.5
                 // gives 100 DPS. A rate of 0 gives an infinite value.
                 float dmgPerSec = 1 / cadence;
                 float dps = dmgPerSec * dmg;
