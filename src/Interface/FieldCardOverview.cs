@@ -263,6 +263,9 @@ namespace Interface {
 
         public void UpgradeBtnClicked() {
             AudioController.Play( "upgradeLvl" );
+            if( m_ShowingDroneInfo ) {
+                HideDroneInfo();
+            }
             // The elixir check is repeated here because the balance can change after the mask
             // state was set.
             if( Game.PlayerManager.Instance.playerElixir >= m_ElixirCost ) {
@@ -424,7 +427,8 @@ namespace Interface {
                 float dmg = m_Definition.GetProperty( "dmg" ).floatValue;
                 dmg += m_UpgradeableAttrib.GetAttribute( "dmg" ) * m_Card.level;
                 float rate = m_Definition.GetProperty( "rate" ).floatValue;
-                // Rate is used here without the per-level upgrade, unlike the Rate stat display.
+                rate += m_UpgradeableAttrib.GetAttribute( "rate" ) * m_Card.level;
+                // Rate is used here with the per-level upgrade, like the Rate stat display.
                 float attsPerSecond = 1 / rate;
                 float dps = attsPerSecond * (float)dmg;
                 m_Stats[5].gameObject.SetActive( true );
