@@ -109,8 +109,8 @@ namespace Interface
             // The current position is kept so Keep Depth can preserve its Y.
             Vector3 t_Pos = transform.position;
 
-            // The target is projected with its own canvas's camera and mapped back onto that
-            // canvas's plane.
+            // The target is projected with its own canvas's camera and mapped onto the follower's
+            // canvas plane (or the target's canvas plane when the follower has no canvas).
             if (m_TargetCanvas)
             {
                 //For Targeting UI to UI with diferent parent canvases
@@ -119,8 +119,8 @@ namespace Interface
                 m_ScreenPos += m_ScreenOffset;
 
                 //First we set the correct world pos
-                if (RectTransformUtility.ScreenPointToWorldPointInRectangle(m_TargetCanvas.transform as RectTransform,
-                    m_ScreenPos, GetCanvasCamera(m_TargetCanvas), out m_WorldPos))
+                if (RectTransformUtility.ScreenPointToWorldPointInRectangle((m_Canvas ? m_Canvas : m_TargetCanvas).transform as RectTransform,
+                    m_ScreenPos, GetCanvasCamera(m_Canvas ? m_Canvas : m_TargetCanvas), out m_WorldPos))
                 {
                     if (m_KeepDepth)
                     {
