@@ -451,6 +451,7 @@ namespace Interface
 
             if (!m_FreeSpin)
             {
+                SetStateButtonVideoAds();
                 UpdateFreeSpinTime();
             }
 
