@@ -140,7 +140,7 @@ namespace Interface
 
 
         /// <summary>
-        /// Maps layout position to UI slot: 0→0, 2→1, 3→2, 4→3, 6→5. Every other position returns
+        /// Maps layout position to UI slot: 0→0, 2→1, 3→2, 4→3, 6→4. Every other position returns
         /// -1 and gets no slot.
         /// </summary>
         private int IndexConversion(int turretPositionIndex)
@@ -156,7 +156,7 @@ namespace Interface
                 case 4:
                     return 4 - 1;
                 case 6:
-                    return 5;
+                    return 4;
                 default:
                     return -1;
             }
