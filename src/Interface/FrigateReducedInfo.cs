@@ -47,6 +47,7 @@ namespace Interface
         private Material m_Material;
         private Material m_RenderMaterial;
         private CardRenderer m_CardRenderer;
+        private RenderTexture m_RenderTex;
         private FrigateData m_Frigate;
         private FrigateDefinition m_Definition;
 
@@ -110,7 +111,11 @@ namespace Interface
             if (m_CardRenderer)
                 GameObject.Destroy(m_CardRenderer.gameObject);
 
+            if (m_RenderTex)
+                Destroy(m_RenderTex);
+
             RenderTexture renderTex = new RenderTexture(146, 60, 16, RenderTextureFormat.ARGB32);
+            m_RenderTex = renderTex;
             renderTex.Create();
             renderTex.filterMode = FilterMode.Point;
 
