@@ -47,6 +47,7 @@ namespace Interface
         private GameEventData m_Event;
         private Material m_Material, m_RenderMaterial;
         private Game.CardRenderer m_CardRenderer;
+        private Game.CardRenderer m_CapsuleRenderer, m_ContainerRenderer;
 
         void Start()
         {
@@ -116,13 +117,19 @@ namespace Interface
 
             if (container)
             {
+                if (m_ContainerRenderer)
+                    Destroy(m_ContainerRenderer.gameObject);
                 m_CardRenderer = Instantiate<Game.CardRenderer>(LoadContainerRender(id: m_Event.gameEventId));
+                m_ContainerRenderer = m_CardRenderer;
                 gameEventOffset = m_Event.gameEventId;
 
             }
             else
             {
+                if (m_CapsuleRenderer)
+                    Destroy(m_CapsuleRenderer.gameObject);
                 m_CardRenderer = Instantiate<Game.CardRenderer>(LoadCapsuleRender(id: m_Event.gameEventId));
+                m_CapsuleRenderer = m_CardRenderer;
                 gameEventOffset = m_Event.gameEventId;
 
             }
@@ -174,6 +181,7 @@ namespace Interface
                     m_EventBackground.sprite = BattlePreviewManager.instance.GetEventBackground(eventId: m_Event.gameEventId, eventEnable: true);
                     
                     m_DisableMask.SetActive(false);
+                    m_EventCompletion.SetActive(false);
 
                     m_TimeObj.SetActive(true);
                     m_ProgressObj.SetActive(true);
