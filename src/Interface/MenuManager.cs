@@ -500,6 +500,7 @@ namespace Interface {
             m_GameModesTab.gameObject.SetActive(false);
             m_CollectionTab.gameObject.SetActive(false);
             m_ShopTab.gameObject.SetActive(false);
+            m_CommunityTab.gameObject.SetActive(false);
             m_CratesTab.gameObject.SetActive(false);
         }
 
@@ -1061,7 +1062,7 @@ namespace Interface {
                     m_AllowSwipe = false;
                     break;
 
-                // This case activates the frigate overview together with the crate view.
+                // This case activates the crate view.
                 case MenuType.OpenCrate:
                     CleanRenders();
                     DisableTabs();
@@ -1069,7 +1070,7 @@ namespace Interface {
                     m_CardDetailMenu.gameObject.SetActive(false);
                     m_FrigateDetailMenu.gameObject.SetActive(false);
                     m_FieldCardOverview.gameObject.SetActive(false);
-                    m_FrigrateOverview.gameObject.SetActive(true);
+                    m_FrigrateOverview.gameObject.SetActive(false);
                     m_CrateView.gameObject.SetActive(true);
                     m_Splash.gameObject.SetActive(false);
                     m_BattleResultView.gameObject.SetActive(false);

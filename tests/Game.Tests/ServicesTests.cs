@@ -62,6 +62,8 @@ namespace Game.Tests
         public void CommunityButtonsOpenTheirPagesKTPlayAndTheShareSheet()
         {
             Boot();
+            MenuManager.instance.ActiveTab(3);
+            MenuManager.instance.TabClicked(3);
             CommunityViewManager community = Find<CommunityViewManager>();
             community.BtnFeedbackClicked();
             community.BtnGoToDiscord();
@@ -71,6 +73,8 @@ namespace Game.Tests
             Assert.Equal(new List<string> { "https://www.reddit.com/r/twinshooter/", "https://discord.gg/4jbqrrH", "http://play.google.com/store/apps/details?id=" + Application.identifier }, Application.openedURLs);
             Assert.Contains("[KTPlay] Show", Engine.log);
             Assert.Contains("[NativeShare] Share LBL_SHARE_TITLE: LBL_SHARE_MESSAGE", Engine.log);
+            OpenSettings();
+            Assert.Null(Find<CommunityViewManager>());
         }
     }
 }
