@@ -110,7 +110,11 @@ namespace Interface
 				m_TweenOut.stop(true);
 			}
 
-			// Hands the tweens back to the pool; Awake must run again before Show can be used.
+		}
+
+		private void OnDestroy()
+		{
+			// Hands the tweens back to the pool once the message is gone for good.
 			m_TweenIn.recycleSelf();
 			m_TweenOut.recycleSelf();
 		}
