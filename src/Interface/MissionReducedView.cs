@@ -221,8 +221,9 @@ namespace Interface
 				} else {
 					m_UnlockTitle.text = Language.Get ("UNLOCKS_MISSION");
 					m_ImgState.color = m_DefaultColor;
-					// Only the mission index is compared with maxUnlockedMission here.
-					m_BlockedMask.SetActive (m_MissionId > PlayerManager.Instance.maxUnlockedMission);
+					// Locked when the act is past the furthest unlocked act, or is that act and the mission is past maxUnlockedMission.
+					m_BlockedMask.SetActive (m_ActId > PlayerManager.Instance.maxUnlockedAct ||
+						(m_ActId == PlayerManager.Instance.maxUnlockedAct && m_MissionId > PlayerManager.Instance.maxUnlockedMission));
 				}
 
 				// Ids are zero-based, so id 0 shows "01" and id 11 shows "12".
