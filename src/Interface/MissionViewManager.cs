@@ -839,6 +839,11 @@ namespace Interface
 
 			renderTexture.texture = texture;
 
+			if (m_CardRenderer != null)
+			{
+				Destroy(m_CardRenderer.gameObject);
+			}
+
 			m_CardRenderer = Instantiate(LoadContainerRender(id));
 			// Each id gets its own spot 20 units apart along x, far out on z, so renders for
 			// different ids do not overlap. For example, id 3 is placed at (60, 0, 200).
