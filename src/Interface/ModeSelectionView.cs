@@ -77,6 +77,7 @@ namespace Interface
         private int m_RedirectState = -1;
         private Material m_RenderMaterial;
         private CardRenderer m_CardRenderer;
+        private RenderTexture m_RenderTexture;
         private CrateBasicInfo m_CrateReady;
         private TimeSpan m_FreeCrateTime;
         private TimeSpan m_WeeklyEventRemaining;
@@ -285,7 +286,7 @@ namespace Interface
                 DisableDefeatedMarkers();
             }
 
-            StopCoroutine("TipsLoop");
+            StopAllCoroutines();
 
             UpdateStateRedirectButton();
         }
@@ -334,10 +335,11 @@ namespace Interface
                 m_FreeCrateTime = nextFreeCrate - UnbiasedTime.Instance.Now();
 
                 //Simulate the free crate each time the player back from battle
-                if (m_FreeCrateTime.TotalSeconds < 0d)
+                if (m_FreeCrateTime.TotalSeconds < 0d && PlayerManager.Instance.accumulatedCrates < 2)
                 {
-                    // This first grant happens whenever the timer has run out, before the stored
-                    // count is compared with the cap.
+                    // This first grant happens when the timer has run out below the cap, and
+                    // restarts the stored timer so the crates view does not grant it again.
+                    DataManager.Instance.ResetFreeCrateTimer();
                     PlayerManager.Instance.UpdateAccumulatedCrates(1);
                     nextFreeCrate = nextFreeCrate.AddHours(DataManager.Instance.gameDatabase.freeCratesTime);
                     m_FreeCrateTime = nextFreeCrate - UnbiasedTime.Instance.Now();
@@ -422,7 +424,10 @@ namespace Interface
                 Destroy(m_CardRenderer.gameObject);
             }
         
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture rt = new RenderTexture(35, 36, 16,RenderTextureFormat.ARGB32);
+            m_RenderTexture = rt;
             rt.Create();
             rt.filterMode = FilterMode.Point;
             m_RewardRender.texture = rt;
@@ -446,7 +451,10 @@ namespace Interface
                 Destroy(m_CardRenderer.gameObject);
             }
         
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture rt = new RenderTexture(35, 36, 16, RenderTextureFormat.ARGB32);
+            m_RenderTexture = rt;
             rt.Create();
             rt.filterMode = FilterMode.Point;
             m_RewardRender.texture = rt;
@@ -466,7 +474,10 @@ namespace Interface
                 Destroy(m_CardRenderer.gameObject);
             }
         
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture rt = new RenderTexture(35, 36, 16, RenderTextureFormat.ARGB32);
+            m_RenderTexture = rt;
             rt.Create();
             rt.filterMode = FilterMode.Point;
             m_RewardRender.texture = rt;
