@@ -41,6 +41,11 @@ namespace Interface
             m_Render.material = m_RenderMaterial;
         }
 
+        void OnDestroy()
+        {
+            if (m_CrateRender) Destroy (m_CrateRender.gameObject);
+        }
+
         private void RenderCargoShipment()
         {
 			// dispose the previous render
