@@ -111,6 +111,7 @@ namespace Interface
         private Material m_OfferMaterial;
         private Material m_OfferRenderMaterial;
         private CrateBoxRenderer m_OfferCrateRenderer;
+        private RenderTexture m_OfferRenderTexture;
 
         [Header("Scroll container")]
         [SerializeField]
@@ -284,7 +285,13 @@ namespace Interface
 
             // The render target is 56x52 with a 16-bit depth buffer. Point filtering keeps its
             // texels sharp when the RawImage scales it up.
+            if (m_OfferRenderTexture != null)
+            {
+                Destroy(m_OfferRenderTexture);
+            }
+
             RenderTexture renderTexture = new RenderTexture(56, 52, 16, RenderTextureFormat.ARGB32);
+            m_OfferRenderTexture = renderTexture;
             renderTexture.Create();
             renderTexture.filterMode = FilterMode.Point;
 
@@ -749,6 +756,9 @@ namespace Interface
         private void UpdateCratesVisualState()
         {
             // Only the first two crate slots are drawn. Two or more stored crates light both.
+            if (m_CratesRenderers == null)
+                return;
+
             for (int i = 0; i < 2; i++)
             {
                 if (i < PlayerManager.Instance.accumulatedCrates)
