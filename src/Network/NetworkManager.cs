@@ -234,6 +234,8 @@ namespace Network {
 		{
 			m_Searching = false;
 
+			StopAllCoroutines ();
+
 			m_ScifiRing.SetActive (m_Searching);
 
 			m_SearchingScreen.SetActive(false);
@@ -316,7 +318,7 @@ namespace Network {
 		{
 			RoomOptions options = new RoomOptions () 
 			{ 
-				IsVisible = true, 
+				IsVisible = false, 
 				MaxPlayers = 2 
 			};
 
