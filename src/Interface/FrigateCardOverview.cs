@@ -252,7 +252,7 @@ namespace Interface
 		}
 
 		/// <summary>
-		/// Maps layout positions to card slot indices: 0→0, 2→1, 3→2, 4→3, 6→5. Positions 1, 5 and
+		/// Maps layout positions to card slot indices: 0→0, 2→1, 3→2, 4→3, 6→4. Positions 1, 5 and
 		/// any other value give -1.
 		/// </summary>
 		private int IndexConversion(int turretPositionIndex) {
@@ -265,7 +265,7 @@ namespace Interface
 				case 4:
 					return turretPositionIndex - 1;
 				case 6:
-					return 5;
+					return 4;
 				default:
 					return -1;
 			}
@@ -530,10 +530,10 @@ namespace Interface
 				damageValue += m_UpgradeableAttrib.GetAttribute("dmg") * PlayerManager.Instance.playerLvl;
 
 				float rateValue = m_Definition.GetProperty("rate").floatValue;
+				rateValue += m_UpgradeableAttrib.GetAttribute("rate") * PlayerManager.Instance.playerLvl;
 
-				// Rate is treated as seconds between shots, and only damage gets the level bonus
-				// here. For example, dmg 20 at rate 0.5 gives 40 DPS. The result is rounded to two
-				// decimals.
+				// Rate is treated as seconds between shots, and both get the level bonus here. For
+				// example, dmg 20 at rate 0.5 gives 40 DPS. The result is rounded to two decimals.
 				float realRateValue = 1.0f / rateValue;
 				float dpsValue = realRateValue * damageValue;
 
