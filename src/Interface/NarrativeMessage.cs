@@ -415,9 +415,12 @@ namespace Interface
 
             if (m_TweenOut != null)
                 m_TweenOut.stop(true);
+        }
 
+        private void OnDestroy()
+        {
             // The tweens were built with recycling off. This hands them back to ZestKit when the
-            // view is disabled.
+            // view is destroyed.
             m_TweenIn.recycleSelf();
             m_TweenOut.recycleSelf();
         }
