@@ -21,6 +21,7 @@ namespace Interface
         private Material m_Material;
         private Material m_RenderMaterial;
         private CrateBoxRenderer m_SpiceRenderer;
+        private RenderTexture m_RenderTexture;
 
         private int m_Cost;
         private int m_SpiceUnits;
@@ -57,7 +58,10 @@ namespace Interface
             {
                 Destroy(m_SpiceRenderer.gameObject);
             }
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture rTexture = new RenderTexture(160, 160, 16, RenderTextureFormat.ARGB32);
+            m_RenderTexture = rTexture;
             rTexture.Create();
             rTexture.filterMode = FilterMode.Point;
 
