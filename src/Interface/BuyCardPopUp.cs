@@ -35,6 +35,7 @@ namespace Interface
 
         private Material m_RenderMaterial;
         private CardRenderer m_CardRenderer;
+        private RenderTexture m_RenderTexture;
 
         private int m_Cost;
         private int m_CardUnits;
@@ -87,7 +88,10 @@ namespace Interface
             {
                 Destroy(m_CardRenderer.gameObject);
             }
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture rTexture = new RenderTexture(160, 160, 16, RenderTextureFormat.ARGB32);
+            m_RenderTexture = rTexture;
             rTexture.Create();
             rTexture.filterMode = FilterMode.Point;
 
