@@ -45,6 +45,7 @@ namespace Interface{
 		private Material m_RenderMaterial;
 
 		private Game.CardRenderer m_CardRenderer;
+		private RenderTexture m_RenderTexture;
 
 		/// <summary>
 		/// Instantiate gives this tile its own copy of the material, so setting _GrayscaleAmount
@@ -101,7 +102,10 @@ namespace Interface{
 				Destroy(m_CardRenderer.gameObject);
 			}
 
+			if (m_RenderTexture)
+				Destroy(m_RenderTexture);
 			RenderTexture t = new RenderTexture(70, 72, 16);
+			m_RenderTexture = t;
 			t.Create();
 			t.filterMode = FilterMode.Point;
 
