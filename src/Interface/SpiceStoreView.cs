@@ -25,6 +25,7 @@ namespace Interface
 		private Material m_RenderMaterial;
 		
 		private CrateBoxRenderer m_SpiceRenderer;
+		private RenderTexture m_RenderTexture;
 
 		private void Awake()
 		{
@@ -55,7 +56,10 @@ namespace Interface
 				GameObject.Destroy(m_SpiceRenderer.gameObject);
 			}
 
+			if (m_RenderTexture)
+				Destroy(m_RenderTexture);
 			RenderTexture spiceRender = new RenderTexture(70, 72, 16, RenderTextureFormat.ARGB32);
+			m_RenderTexture = spiceRender;
 			spiceRender.Create();
 			spiceRender.filterMode = FilterMode.Point;
 			m_SpiceRender.texture = spiceRender;
