@@ -31,6 +31,7 @@ namespace Interface
         Material m_ArenaCrateMaterial;
         Material m_ArenaCrateRenderMaterial;
         CrateBoxRenderer m_ArenaCrateRenderer;
+        RenderTexture m_RenderTexture;
 
 
         private void Awake()
@@ -150,7 +151,10 @@ namespace Interface
                 Destroy(m_ArenaCrateRenderer.gameObject);
             }
 
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture crateTexture = new RenderTexture(56, 52, 16, RenderTextureFormat.Default);
+            m_RenderTexture = crateTexture;
             crateTexture.Create();
             // Point filtering keeps the small 56x52 render pixel-sharp when stretched.
             crateTexture.filterMode = FilterMode.Point;
