@@ -31,6 +31,7 @@ namespace Interface
 		ActMissionDefinition m_MissionInfo;
 		Material m_RenderMaterial;
 		CardRenderer m_RewardRenderer;
+		RenderTexture m_RenderTexture;
 
 		Vector3 m_MissionLblPos;
 
@@ -121,7 +122,10 @@ namespace Interface
 				Destroy (m_RewardRenderer.gameObject);
 			}
 
+			if (m_RenderTexture)
+				Destroy (m_RenderTexture);
 			RenderTexture rt = new RenderTexture (49, 26, 16, RenderTextureFormat.ARGB32);
+			m_RenderTexture = rt;
 			rt.Create ();
 			rt.filterMode = FilterMode.Point;
 
@@ -149,7 +153,10 @@ namespace Interface
 				Destroy (m_RewardRenderer.gameObject);
 			}
 
+			if (m_RenderTexture)
+				Destroy (m_RenderTexture);
 			RenderTexture rt = new RenderTexture (49, 26, 16, RenderTextureFormat.ARGB32);
+			m_RenderTexture = rt;
 			rt.Create ();
 			rt.filterMode = FilterMode.Point;
 
