@@ -29,6 +29,7 @@ namespace Interface
 		private int m_SlotId;
 
 		private CardRenderer m_CardRenderer;
+		private RenderTexture m_RenderTexture;
 
 		void Awake()
 		{
@@ -113,7 +114,10 @@ namespace Interface
 
 			// Each call creates a new 50x50 texture with a 16-bit depth buffer. Point filtering
 			// keeps pixel edges sharp when it is scaled up.
+			if (m_RenderTexture)
+				Destroy (m_RenderTexture);
 			var lRenderTex = new RenderTexture (50, 50, 16, RenderTextureFormat.ARGB32);
+			m_RenderTexture = lRenderTex;
 			lRenderTex.Create ();
 			lRenderTex.filterMode = FilterMode.Point;
 
@@ -137,7 +141,10 @@ namespace Interface
 			// dispose the previous render
 			if (m_CardRenderer) Destroy (m_CardRenderer.gameObject);
 
+			if (m_RenderTexture)
+				Destroy (m_RenderTexture);
 			var lRenderTex = new RenderTexture (50, 50, 16, RenderTextureFormat.ARGB32);
+			m_RenderTexture = lRenderTex;
 			lRenderTex.Create ();
 			lRenderTex.filterMode = FilterMode.Point;
 
@@ -161,7 +168,10 @@ namespace Interface
 			// dispose the previous render
 			if (m_CardRenderer) Destroy (m_CardRenderer.gameObject);
 
+			if (m_RenderTexture)
+				Destroy (m_RenderTexture);
 			var lRenderTex = new RenderTexture (50, 50, 16, RenderTextureFormat.ARGB32);
+			m_RenderTexture = lRenderTex;
 			lRenderTex.Create ();
 			lRenderTex.filterMode = FilterMode.Point;
 
