@@ -35,6 +35,7 @@ namespace Interface
 
         private Material m_RenderMaterial;
         private CardRenderer m_CardRenderer;
+        private RenderTexture m_RenderTexture;
         /// <summary>
         /// m_ShowingAds blocks a second Show while an ad is up. m_AdConsumed stops Update from
         /// touching the ad mask once the reward is given.
@@ -115,7 +116,10 @@ namespace Interface
             }
             // The renderer draws into this 50x50 texture. Point filtering keeps it from being
             // smoothed when the RawImage scales it.
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture rTexture = new RenderTexture(50, 50, 16, RenderTextureFormat.ARGB32);
+            m_RenderTexture = rTexture;
             rTexture.Create();
             rTexture.filterMode = FilterMode.Point;
 
@@ -153,7 +157,10 @@ namespace Interface
             {
                 Destroy(m_CardRenderer.gameObject);
             }
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture rTexture = new RenderTexture(50, 50, 16, RenderTextureFormat.ARGB32);
+            m_RenderTexture = rTexture;
             rTexture.Create();
             rTexture.filterMode = FilterMode.Point;
 
@@ -190,7 +197,10 @@ namespace Interface
             {
                 Destroy(m_CardRenderer.gameObject);
             }
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture rTexture = new RenderTexture(50, 50, 16, RenderTextureFormat.ARGB32);
+            m_RenderTexture = rTexture;
             rTexture.Create();
             rTexture.filterMode = FilterMode.Point;
 
@@ -227,7 +237,10 @@ namespace Interface
             {
                 Destroy(m_CardRenderer.gameObject);
             }
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture rTexture = new RenderTexture(50, 50, 16, RenderTextureFormat.ARGB32);
+            m_RenderTexture = rTexture;
             rTexture.Create();
             rTexture.filterMode = FilterMode.Point;
 
@@ -264,7 +277,10 @@ namespace Interface
             {
                 Destroy(m_CardRenderer.gameObject);
             }
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture rTexture = new RenderTexture(50, 50, 16, RenderTextureFormat.ARGB32);
+            m_RenderTexture = rTexture;
             rTexture.Create();
             rTexture.filterMode = FilterMode.Point;
 
@@ -308,7 +324,10 @@ namespace Interface
             {
                 Destroy(m_CardRenderer.gameObject);
             }
+            if (m_RenderTexture)
+                Destroy(m_RenderTexture);
             RenderTexture rTexture = new RenderTexture(50, 50, 16, RenderTextureFormat.ARGB32);
+            m_RenderTexture = rTexture;
             rTexture.Create();
             rTexture.filterMode = FilterMode.Point;
 
