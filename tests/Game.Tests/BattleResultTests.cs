@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J5: scene 0 opens the result a battle left, applies its rewards and counters, and the taps lead back to the menu.</summary>
+    /// <summary>Scene 0 opens the result a battle left, applies its rewards and counters, and the taps lead back to the menu.</summary>
     public class BattleResultTests : GameTest
     {
         static readonly MenuType[] s_NotWon = { MenuType.BattleResultDefeat, MenuType.BattleResultDraw, MenuType.BattleResultSurrender };

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J4 and J29: a battle in the "Game" scene against the CPU, from the menu's start to the result the menu applies.</summary>
+    /// <summary>A battle in the "Game" scene against the CPU, from the menu's start to the result the menu applies.</summary>
     public class BattleTests : GameTest
     {
         /// <summary>Starts a battle as the menu's buttons do and runs its intro.</summary>

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J6: the story campaign: acts, their missions, a mission's battle, and the frontier a win moves.</summary>
+    /// <summary>The story campaign: acts, their missions, a mission's battle, and the frontier a win moves.</summary>
     public class CampaignTests : GameTest
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 4: a card's levels and units through the collection view (refused one unit short: CollectionTests), and its cooldown in a battle.</summary>
+    /// <summary>A card's levels and units through the collection view (refused one unit short: CollectionTests), and its cooldown in a battle.</summary>
     public class CardRulesTests : GameTest
     {
         static void Upgrade(Card card)

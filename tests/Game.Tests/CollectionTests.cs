@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J12 card upgrade, J13 frigates and the level-up view, J14 deck editing, from the collection tab of scene 0.</summary>
+    /// <summary>Card upgrade, frigates and the level-up view, deck editing, from the collection tab of scene 0.</summary>
     public class CollectionTests : GameTest
     {
         /// <summary>The tab's shown tiles of one list: cards ("m_CardCollection", "m_LockedCards") or frigates ("m_FrigateCollection", "m_BlockedFrigates").</summary>

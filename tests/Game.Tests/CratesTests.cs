@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J15 crates: slot crates (timer, gem and video skip), store cargo crates, free capsules and the crown shipment, opened in the reward view.</summary>
+    /// <summary>Crates: slot crates (timer, gem and video skip), store cargo crates, free capsules and the crown shipment, opened in the reward view.</summary>
     public class CratesTests : GameTest
     {
         static SlotCrateView Slot(int i) { return Engine.GetField<SlotCrateView[]>(Find<CratesSectionView>(), "m_CrateSlots")[i]; }

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J18 the daily reward calendar, claimed from its popup on the crates tab.</summary>
+    /// <summary>The daily reward calendar, claimed from its popup on the crates tab.</summary>
     public class DailyRewardTests : GameTest
     {
         static GameObject ClaimButton() { return Engine.GetField<GameObject>(Find<DailyRewardPopup>(), "m_BtnClaim"); }

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J30 exit through the exit pop-up; J31 the developer hooks on MenuManager.</summary>
+    /// <summary>Exit through the exit pop-up; the developer hooks on MenuManager.</summary>
     public class ExitAndCheatsTests : GameTest
     {
         static ExitPopUpView PressBack()

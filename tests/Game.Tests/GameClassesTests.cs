@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 5: the campaign opponent and persistent damage, through their callers (the slot crate timer: CratesTests; the cloud save's JSON: SaveTests).</summary>
+    /// <summary>The campaign opponent and persistent damage, through their callers (the slot crate timer: CratesTests; the cloud save's JSON: SaveTests).</summary>
     public class GameClassesTests : GameTest
     {
         [Fact]

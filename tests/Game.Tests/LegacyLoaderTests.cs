@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J3: the legacy stage selection; the arrows wrap over the player stages and Fight opens the battle.</summary>
+    /// <summary>The legacy stage selection; the arrows wrap over the player stages and Fight opens the battle.</summary>
     public class LegacyLoaderTests : GameTest
     {
         Loader OpenLoader(int savedTutorial)

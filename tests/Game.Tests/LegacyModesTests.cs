@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J10 and J11: the training preview and the legacy timed events show their previews, but their battle button starts nothing.</summary>
+    /// <summary>The training preview and the legacy timed events show their previews, but their battle button starts nothing.</summary>
     public class LegacyModesTests : GameTest
     {
         static void AssertBattleButtonStartsNothing()

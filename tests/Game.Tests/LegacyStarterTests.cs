@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J2: the legacy starter screen, New / Continue / Skip.</summary>
+    /// <summary>The legacy starter screen, New / Continue / Skip.</summary>
     public class LegacyStarterTests : GameTest
     {
         Loader OpenStarter()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J28: onboarding (name, avatar, first battle) and the fleet and crates menu tutorials.</summary>
+    /// <summary>Onboarding (name, avatar, first battle) and the fleet and crates menu tutorials.</summary>
     public class MenuTutorialTests : GameTest
     {
         void BootPastTheTutorial()

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J7 and J8: online arena and friend battles over the local-only Photon stand-in (the crown shipment: CratesTests).</summary>
+    /// <summary>Online arena and friend battles over the local-only Photon stand-in (the crown shipment: CratesTests).</summary>
     public class OnlineTests : GameTest
     {
         /// <summary>A player past the tutorial with seven story missions won: the arena and friend battles are open.</summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J19: the player profile: name and portrait.</summary>
+    /// <summary>The player profile: name and portrait.</summary>
     public class ProfileTests : GameTest
     {
         PlayerProfileView OpenProfile()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J1: the splash sends a first-run player to the first story mission and one past the tutorial to the event menu.</summary>
+    /// <summary>The splash sends a first-run player to the first story mission and one past the tutorial to the event menu.</summary>
     public class RoutingTests : GameTest
     {
         void TapSplash(int seed)

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J21 local save and load; J22 cloud save and load through the CloudOnce stand-in.</summary>
+    /// <summary>Local save and load; cloud save and load through the CloudOnce stand-in.</summary>
     public class SaveTests : GameTest
     {
         [Fact]

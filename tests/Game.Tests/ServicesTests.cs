@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J24 to J27: analytics, notifications, leaderboard and community reach their stand-ins (J23, the ads: ShopTests' wheel).</summary>
+    /// <summary>Analytics, notifications, leaderboard and community reach their stand-ins (the ads: ShopTests' wheel).</summary>
     public class ServicesTests : GameTest
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J20: settings: music, sound effects, notifications and language.</summary>
+    /// <summary>Settings: music, sound effects, notifications and language.</summary>
     public class SettingsTests : GameTest
     {
         static string LanguageLabel(MenuSettingsView settings)

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J16 the shop (daily deals, card packs, gem exchange, in-app products), J17 the fortune wheel and J23 its rewarded ad.</summary>
+    /// <summary>The shop (daily deals, card packs, gem exchange, in-app products), the fortune wheel and its rewarded ad.</summary>
     public class ShopTests : GameTest
     {
         static T[] Views<T>(string field) { return Engine.GetField<T[]>(Find<ShopViewManager>(), field); }

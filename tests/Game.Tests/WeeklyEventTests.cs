@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J9: the weekly event opens at its arena, runs three battles with a capsule each and a container at the end, and resets when its week is over.</summary>
+    /// <summary>The weekly event opens at its arena, runs three battles with a capsule each and a container at the end, and resets when its week is over.</summary>
     public class WeeklyEventTests : GameTest
     {
         static bool Blocked()
