@@ -241,9 +241,9 @@ namespace Game
 
                 // The range buff is a multiplier, and 1 leaves the range unchanged.
                 float extraRange = m_BuffReceiver ? m_BuffReceiver.buffs.Get("range") : 1;
-                int gruposong = GameArea.instance.GetTargetsInRange(pIndex, m_Entity.transform.position, m_Range * extraRange, m_Enemies);
+                int targetsInRange = GameArea.instance.GetTargetsInRange(pIndex, m_Entity.transform.position, m_Range * extraRange, m_Enemies);
 
-                if (gruposong > 0)
+                if (targetsInRange > 0)
                 {
                     Target currentTarget = null;
                     float currentDistance = float.MaxValue;

@@ -118,8 +118,8 @@ namespace Interface
 
 			// The list must not be longer than m_FilteredSet. A locked frigate leaves its slot
 			// hidden, so slots keep the list positions and can leave gaps.
-			int towRndr = filteredFrigates.Count;
-			for (int i = 0; i < towRndr; ++i)
+			int toRender = filteredFrigates.Count;
+			for (int i = 0; i < toRender; ++i)
 			{
 				m_FilteredSet[i].gameObject.SetActive(true);
 				if (filteredFrigates[i].unlocked)
